@@ -1,0 +1,8 @@
+namespace PhotoManager
+{
+    public interface ICameraService
+    {
+        void takePhoto();
+        void getPhoto();
+    }
+}

@@ -1,0 +1,12 @@
+using Xamarin.Forms;
+
+namespace PhotoManager
+{
+    public class BorderlessEntry : Entry
+    {
+        public BorderlessEntry()
+        {
+            
+        }
+    }
+}

@@ -1,0 +1,12 @@
+using Xamarin.Forms;
+
+namespace PhotoManager
+{
+    public class BorderlessNumberEntry : Entry
+    {
+        public BorderlessNumberEntry()
+        {
+
+        }
+    }
+}

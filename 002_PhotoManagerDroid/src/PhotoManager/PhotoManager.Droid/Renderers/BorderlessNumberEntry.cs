@@ -1,0 +1,22 @@
+using PhotoManager.Droid.Renderers;
+using Xamarin.Forms;
+using Xamarin.Forms.Platform.Android;
+
+[assembly: ExportRenderer(typeof(NumberEntry), typeof(BorderlessNumberEntry))]
+namespace PhotoManager.Droid.Renderers
+{
+    public class BorderlessNumberEntry:EntryRenderer
+    {
+        protected override void OnElementChanged(ElementChangedEventArgs<Entry> e)
+        {
+            base.OnElementChanged(e);
+
+            if (Control != null)
+            {
+                Control.Background = null;
+                Control.SetPadding(0, -5, 0, -5);
+                Control.SetMaxLines(1);
+            }
+        }
+    }
+}

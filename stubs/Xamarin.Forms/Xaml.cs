@@ -118,8 +118,8 @@ namespace Xamarin.Forms.Xaml.Internals
                 else
                 {
                     object content = Create(child, root, scope);
-                    if (target is Layout && target.GetType().GetProperty("Children").GetValue(target) is IList children)
-                        children.Add(content);
+                    if (target is Layout<View> layout)
+                        layout.Children.Add((View)content);
                     else
                         target.GetType().GetProperty("Content").SetValue(target, content);
                 }

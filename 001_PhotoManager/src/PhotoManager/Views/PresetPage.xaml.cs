@@ -94,6 +94,7 @@ namespace PhotoManager
             buttonDeletePreset.Clicked -= DeletePreset;
 
             stackPresets.Children.Clear();
+            currentGrid = null;
             GC.Collect();
             base.OnDisappearing();
         }

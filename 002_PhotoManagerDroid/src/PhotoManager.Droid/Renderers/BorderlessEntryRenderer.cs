@@ -2,7 +2,7 @@ using PhotoManager.Droid.Renderers;
 using Xamarin.Forms;
 using Xamarin.Forms.Platform.Android;
 
-[assembly: ExportRenderer(typeof(CustomTextboxBorder), typeof(BorderlessEntryRenderer))]
+[assembly: ExportRenderer(typeof(PhotoManager.BorderlessEntry), typeof(BorderlessEntryRenderer))]
 namespace PhotoManager.Droid.Renderers
 {
     public class BorderlessEntryRenderer : EntryRenderer

@@ -2,7 +2,7 @@ using PhotoManager.Droid.Renderers;
 using Xamarin.Forms;
 using Xamarin.Forms.Platform.Android;
 
-[assembly: ExportRenderer(typeof(NumberEntry), typeof(BorderlessNumberEntry))]
+[assembly: ExportRenderer(typeof(PhotoManager.BorderlessNumberEntry), typeof(BorderlessNumberEntry))]
 namespace PhotoManager.Droid.Renderers
 {
     public class BorderlessNumberEntry:EntryRenderer

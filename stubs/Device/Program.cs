@@ -181,13 +181,17 @@ namespace Phone
                 Console.WriteLine("#" + (i + 1) + " " + Describe(shown[i]));
         }
 
+        // The native field its renderer drew without a background.
+        static bool Borderless(Entry entry)
+            => Xamarin.Forms.Platform.Android.Platform.GetRenderer(entry) is Xamarin.Forms.Platform.Android.EntryRenderer r && r.Control.Background == null;
+
         static string Describe(VisualElement e)
         {
             string name = e.StyleId == null ? "" : " " + e.StyleId;
             switch (e)
             {
                 case Label l: return "label" + name + " \"" + l.Text + "\"";
-                case Entry t: return "entry" + name + (string.IsNullOrEmpty(t.Text) ? " (" + t.Placeholder + ")" : " \"" + t.Text + "\"");
+                case Entry t: return "entry" + name + (string.IsNullOrEmpty(t.Text) ? " (" + t.Placeholder + ")" : " \"" + t.Text + "\"") + (Borderless(t) ? " [borderless]" : "");
                 case Slider s: return "slider" + name + " " + s.Value.ToString(CultureInfo.InvariantCulture) + " [" + s.Minimum + ".." + s.Maximum + "]";
                 default: return "button" + name + (string.IsNullOrEmpty(((Button)e).Text) ? "" : " \"" + ((Button)e).Text + "\"");
             }

@@ -260,6 +260,8 @@ namespace PhotoManager.Droid
                         reader.SetAttribute(ExifInterface.TagGpsLongitude, latLngToTag(item.CommentValue));
                         break;
                     case "Bearing":
+                        if (reader.GetAttribute(ExifInterface.TagGpsDestBearingRef) == null)
+                            reader.SetAttribute(ExifInterface.TagGpsDestBearingRef, "M");
                         reader.SetAttribute(ExifInterface.TagGpsDestBearing, brgToTag(item.CommentValue));
                         break;
                     case "Distance":

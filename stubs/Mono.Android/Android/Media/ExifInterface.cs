@@ -56,7 +56,10 @@ namespace Android.Media
                 case TagGpsDestBearingRef: return profile.GetValue(ExifTag.GPSDestBearingRef)?.Value;
                 case TagGpsAltitude: return FormatRational(profile.GetValue(ExifTag.GPSAltitude));
                 case TagGpsDestBearing: return FormatRational(profile.GetValue(ExifTag.GPSDestBearing));
-                case TagSubjectDistance: return FormatRational(profile.GetValue(ExifTag.SubjectDistance));
+                case TagSubjectDistance:
+                    // Read as the decimal the Variables page shows and takes back, as Android reads this tag.
+                    IExifValue<Rational> distance = profile.GetValue(ExifTag.SubjectDistance);
+                    return distance == null ? null : (distance.Value.Numerator / (double)distance.Value.Denominator).ToString(CultureInfo.InvariantCulture);
                 case TagGpsAltitudeRef:
                     var altitudeRef = profile.GetValue(ExifTag.GPSAltitudeRef);
                     return altitudeRef == null ? null : altitudeRef.Value.ToString(CultureInfo.InvariantCulture);

@@ -106,7 +106,10 @@ namespace Phone
                     break;
                 case "slide":
                     string[] slide = rest.Split(' ');
-                    ((Slider)Find(slide[0])).Value = double.Parse(slide[1], CultureInfo.InvariantCulture);
+                    if (Find(slide[0]) is Slider slider)
+                        slider.Value = double.Parse(slide[1], CultureInfo.InvariantCulture);
+                    else
+                        Console.WriteLine("no slider: " + slide[0]);
                     break;
                 case "back":
                     if (!Navigation.SendBackButtonPressed())

@@ -12,7 +12,7 @@ namespace PhotoManager.Tests
     public class Phone
     {
         public string Folder { get; } = Directory.CreateTempSubdirectory("phone").FullName;
-        public string DataFolder => Path.Combine(Folder, "Documents");
+        public string DataFolder => Directory.CreateDirectory(Path.Combine(Folder, "Documents")).FullName;
         public string Shot => Path.Combine(Folder, "external", "Pictures", "TempPictureFile.jpg");
 
         public string Run(params string[] script)

@@ -24,7 +24,7 @@ namespace PhotoManager
 
             foreach (var p in this.Comments)
             {
-                var newcomment = new Comment() { CommentName = p.CommentName, CommentValue = p.CommentValue };
+                var newcomment = new Comment() { CommentName = p.CommentName, CommentValue = p.CommentValue, CommentType = p.CommentType };
                 newcomments.Add(newcomment);
             }
             return newcomments;

@@ -54,6 +54,7 @@ namespace PhotoManager.Views
             entryR.Unfocused += RUnfocused;
             entryG.Unfocused += GUnfocused;
             entryB.Unfocused += BUnfocused;
+            entryHex.Unfocused += HexUnfocused;
 
             base.OnAppearing();
         }
@@ -70,6 +71,7 @@ namespace PhotoManager.Views
             entryR.Unfocused -= RUnfocused;
             entryG.Unfocused -= GUnfocused;
             entryB.Unfocused -= BUnfocused;
+            entryHex.Unfocused -= HexUnfocused;
 
             base.OnDisappearing();
         }

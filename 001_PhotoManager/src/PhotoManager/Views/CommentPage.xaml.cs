@@ -304,6 +304,7 @@ namespace PhotoManager.Views
                                     FinalizeSave();
                                     return;
                                 }
+                                return;
                             }
                         }
                         FinalizeSave();
@@ -337,6 +338,7 @@ namespace PhotoManager.Views
                                     FinalizeSave();
                                     return;
                                 }
+                                return;
                             }
                         }
                         FinalizeSave();

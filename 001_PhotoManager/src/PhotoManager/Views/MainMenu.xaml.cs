@@ -125,6 +125,7 @@ namespace PhotoManager.Views
             buttonPickPhoto.Clicked += PickPhoto;
             buttonManual.Clicked += OpenManual;
             buttonPresets.Clicked += OpenPresets;
+            buttonSettings.Clicked += OpenSettings;
             buttonBELMETOIcon.Clicked += OpenWebpage;
 
             base.OnAppearing();
@@ -138,6 +139,7 @@ namespace PhotoManager.Views
             buttonPickPhoto.Clicked -= PickPhoto;
             buttonManual.Clicked -= OpenManual;
             buttonPresets.Clicked -= OpenPresets;
+            buttonSettings.Clicked -= OpenSettings;
             buttonBELMETOIcon.Clicked -= OpenWebpage;
 
             base.OnDisappearing();

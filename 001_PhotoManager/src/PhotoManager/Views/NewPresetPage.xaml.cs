@@ -187,6 +187,7 @@ namespace PhotoManager.Views
 								return;
 							}
 						}
+						return;
 					}
 				}
 				//Write the new file and delete the old one after being moved into the new file
@@ -228,6 +229,7 @@ namespace PhotoManager.Views
 								return;
 							}
 						}
+						return;
 					}
 				}
 				//Create new preset file

@@ -243,6 +243,8 @@ namespace PhotoManager.Droid
         {
             foreach (Comment item in App.imageVariables)
             {
+                if (item.CommentValue == null)
+                    continue;
                 switch (item.CommentName)
                 {
                     case "Latitude":

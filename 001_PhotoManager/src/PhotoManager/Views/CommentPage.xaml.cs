@@ -600,6 +600,7 @@ namespace PhotoManager.Views
                 {
                     if (App.fullComments != null)
                     {
+                        if (App.editingPreset.Comments != null)
                         for (int i = 0; i < App.editingPreset.Comments.Count; i++)
                         {
                             if (App.editingPreset.Comments[i].CopyName() == l.Text)

@@ -61,6 +61,7 @@ namespace PhotoManager.Tests
             Assert.Equal("#FF1400", saved.Element("TemplateBackgroundColor").Value);
             Assert.Equal(new[] { "Site=North:Text", "Depth=2.5:Number" }, Comments(saved));
             Assert.Contains("button \"Survey\"", Phone.LastPage(output));
+            Assert.Single(Phone.LastPage(output).Split("\"Create New\"").Skip(1));
         }
 
         [Fact]

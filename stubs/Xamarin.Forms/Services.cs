@@ -53,8 +53,6 @@ namespace Xamarin.Forms
                     s.Method.Invoke(target, new object[] { sender });
             }
         }
-
-        internal static void Reset() => subscriptions.Clear();
     }
 
     [AttributeUsage(AttributeTargets.Assembly, AllowMultiple = true)]

@@ -1,9 +1,10 @@
 // Stand-in for the phone. `dotnet run --project stubs/Device [folder]` keeps the app's storage (its data
 // folder FOLDER/Documents and external Pictures folder FOLDER/external/Pictures) in the folder, launches the MainLauncher activity, prints the shown
-// page and reads one command a line:
+// page (with "(location in use)" while the app listens to the GPS) and reads one command a line:
 //   tap NAME|#N|TEXT    type NAME|#N TEXT    slide NAME VALUE    back
 //   gps LAT LNG ALT ACC    compass DEG    accel X Y Z    magnet X Y Z
 // A dialog, the camera or the gallery is printed after "? " and the next line answers it.
+// The app's settings and the permissions granted stay in the folder from one launch to the next.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -87,8 +88,14 @@ namespace Phone
         {
             string[] words = line.Split(' ', 2);
             string rest = words.Length > 1 ? words[1] : "";
-            double[] numbers = words[0] == "gps" || words[0] == "compass" || words[0] == "accel" || words[0] == "magnet"
-                ? rest.Split(' ', StringSplitOptions.RemoveEmptyEntries).Select(n => double.Parse(n, CultureInfo.InvariantCulture)).ToArray() : null;
+            double[] numbers = rest.Split(' ', StringSplitOptions.RemoveEmptyEntries)
+                .Select(n => double.TryParse(n, NumberStyles.Float, CultureInfo.InvariantCulture, out double v) ? v : double.NaN).ToArray();
+            int needed = words[0] == "gps" ? 4 : words[0] == "compass" ? 1 : words[0] == "accel" || words[0] == "magnet" ? 3 : 0;
+            if (numbers.Length < needed || numbers.Take(needed).Any(double.IsNaN))
+            {
+                Console.WriteLine(words[0] + " takes " + needed + " numbers");
+                return true;
+            }
             switch (words[0])
             {
                 case "tap":
@@ -106,10 +113,12 @@ namespace Phone
                     break;
                 case "slide":
                     string[] slide = rest.Split(' ');
-                    if (Find(slide[0]) is Slider slider)
-                        slider.Value = double.Parse(slide[1], CultureInfo.InvariantCulture);
-                    else
+                    if (!(Find(slide[0]) is Slider slider))
                         Console.WriteLine("no slider: " + slide[0]);
+                    else if (slide.Length < 2 || !double.TryParse(slide[1], NumberStyles.Float, CultureInfo.InvariantCulture, out double value))
+                        Console.WriteLine("slide takes a name and a number");
+                    else
+                        slider.Value = value;
                     break;
                 case "back":
                     if (!Navigation.SendBackButtonPressed())
@@ -140,6 +149,11 @@ namespace Phone
         // As a user types: tap the field, or the button laid over it, enter the text, leave the field.
         static void Type(Entry entry, string text)
         {
+            if (entry.Keyboard == Keyboard.Numeric && text.Any(c => "0123456789.-".IndexOf(c) < 0))
+            {
+                Console.WriteLine("the numeric keyboard can't type: " + text);
+                return;
+            }
             if (entry.InputTransparent && entry.Parent is Grid grid)
             {
                 Button cover = grid.Children.Skip(grid.Children.IndexOf(entry) + 1).OfType<Button>()
@@ -178,7 +192,7 @@ namespace Phone
         {
             Page page = Navigation.CurrentPage;
             Host.Rendered?.Invoke(page);
-            Console.WriteLine("[" + page.GetType().Name + "]");
+            Console.WriteLine("[" + page.GetType().Name + "]" + (CrossGeolocator.Current.IsListening ? " (location in use)" : ""));
             shown = Visible(page).Where(e => e is Label l ? !string.IsNullOrEmpty(l.Text) : e is Entry || e is Slider || e is Button b && !b.InputTransparent).ToList();
             for (int i = 0; i < shown.Count; i++)
                 Console.WriteLine("#" + (i + 1) + " " + Describe(shown[i]));
@@ -196,7 +210,12 @@ namespace Phone
                 case Label l: return "label" + name + " \"" + l.Text + "\"";
                 case Entry t: return "entry" + name + (string.IsNullOrEmpty(t.Text) ? " (" + t.Placeholder + ")" : " \"" + t.Text + "\"") + (Borderless(t) ? " [borderless]" : "");
                 case Slider s: return "slider" + name + " " + s.Value.ToString(CultureInfo.InvariantCulture) + " [" + s.Minimum + ".." + s.Maximum + "]";
-                default: return "button" + name + (string.IsNullOrEmpty(((Button)e).Text) ? "" : " \"" + ((Button)e).Text + "\"");
+                default:
+                    // A button showing no text and no image shows its colour.
+                    var b = (Button)e;
+                    Color c = b.BackgroundColor;
+                    return "button" + name + (!string.IsNullOrEmpty(b.Text) ? " \"" + b.Text + "\""
+                        : b.Image == null && c.A > 0 ? string.Format(" #{0:X2}{1:X2}{2:X2}", (int)Math.Round(c.R * 255), (int)Math.Round(c.G * 255), (int)Math.Round(c.B * 255)) : "");
             }
         }
     }

@@ -1,9 +1,12 @@
-// Stand-in for Plugin.Permissions and Plugin.Settings: the device's user allows or denies a request;
-// a granted permission stays granted; settings are kept while the app runs.
+// Stand-in for Plugin.Permissions and Plugin.Settings. A request goes to the current activity, which asks
+// the device's user; it finishes when the activity hands its OnRequestPermissionsResult to
+// PermissionsImplementation.Current. Settings are kept in the device's storage, as shared preferences are.
 using System.Collections.Generic;
+using System.IO;
+using System.Linq;
 using System.Threading.Tasks;
+using Android.App;
 using Plugin.Permissions.Abstractions;
-using Xamarin.Forms.Internals;
 
 namespace Plugin.Permissions.Abstractions
 {
@@ -21,26 +24,41 @@ namespace Plugin.Permissions
 {
     public static class CrossPermissions
     {
-        public static IPermissions Current { get; } = new Implementation();
+        public static IPermissions Current => PermissionsImplementation.Current;
+    }
 
-        class Implementation : IPermissions
+    public class PermissionsImplementation : IPermissions
+    {
+        public static PermissionsImplementation Current { get; } = new PermissionsImplementation();
+
+        readonly Dictionary<int, (Permission[] Asked, TaskCompletionSource<Dictionary<Permission, PermissionStatus>> Result)> pending
+            = new Dictionary<int, (Permission[], TaskCompletionSource<Dictionary<Permission, PermissionStatus>>)>();
+        int lastCode;
+
+        // The Android permission each one stands for.
+        internal static string Name(Permission permission)
+            => permission == Permission.Storage ? "android.permission.WRITE_EXTERNAL_STORAGE"
+                : permission == Permission.Camera ? "android.permission.CAMERA" : "android.permission.ACCESS_FINE_LOCATION";
+
+        internal static PermissionStatus Status(Permission permission)
+            => Application.Context.CheckSelfPermission(Name(permission)) == Android.Content.PM.Permission.Granted ? PermissionStatus.Granted : PermissionStatus.Denied;
+
+        public Task<PermissionStatus> CheckPermissionStatusAsync(Permission permission) => Task.FromResult(Status(permission));
+
+        public Task<Dictionary<Permission, PermissionStatus>> RequestPermissionsAsync(params Permission[] permissions)
         {
-            readonly HashSet<Permission> granted = new HashSet<Permission>();
+            var result = new TaskCompletionSource<Dictionary<Permission, PermissionStatus>>();
+            pending[++lastCode] = (permissions, result);
+            ((Activity)Application.Context).RequestPermissions(permissions.Select(Name).ToArray(), lastCode);
+            return result.Task;
+        }
 
-            public Task<PermissionStatus> CheckPermissionStatusAsync(Permission permission)
-                => Task.FromResult(granted.Contains(permission) ? PermissionStatus.Granted : PermissionStatus.Denied);
-
-            public Task<Dictionary<Permission, PermissionStatus>> RequestPermissionsAsync(params Permission[] permissions)
-            {
-                var results = new Dictionary<Permission, PermissionStatus>();
-                foreach (Permission permission in permissions)
-                {
-                    if (!granted.Contains(permission) && Host.Ask("permission: " + permission + " [allow|deny]") == "allow")
-                        granted.Add(permission);
-                    results[permission] = granted.Contains(permission) ? PermissionStatus.Granted : PermissionStatus.Denied;
-                }
-                return Task.FromResult(results);
-            }
+        public void OnRequestPermissionsResult(int requestCode, string[] permissions, Android.Content.PM.Permission[] grantResults)
+        {
+            if (!pending.TryGetValue(requestCode, out var request))
+                return;
+            pending.Remove(requestCode);
+            request.Result.SetResult(request.Asked.ToDictionary(p => p, p => grantResults[System.Array.IndexOf(permissions, Name(p))] == Android.Content.PM.Permission.Granted ? PermissionStatus.Granted : PermissionStatus.Denied));
         }
     }
 }
@@ -60,15 +78,20 @@ namespace Plugin.Settings
     {
         public static Abstractions.ISettings Current { get; } = new Implementation();
 
+        // A line "key=value" for each value set; the last one counts.
         class Implementation : Abstractions.ISettings
         {
-            readonly Dictionary<string, bool> values = new Dictionary<string, bool>();
+            static string FileName => Path.Combine(Android.Content.Context.Storage, "settings");
 
-            public bool GetValueOrDefault(string key, bool defaultValue) => values.TryGetValue(key, out bool value) ? value : defaultValue;
+            public bool GetValueOrDefault(string key, bool defaultValue)
+            {
+                string line = File.Exists(FileName) ? File.ReadAllLines(FileName).LastOrDefault(l => l.StartsWith(key + "=")) : null;
+                return line == null ? defaultValue : bool.Parse(line.Substring(key.Length + 1));
+            }
 
             public bool AddOrUpdateValue(string key, bool value)
             {
-                values[key] = value;
+                File.AppendAllLines(FileName, new[] { key + "=" + value });
                 return true;
             }
         }

@@ -1,5 +1,6 @@
 // Stand-in for Plugin.Geolocator and DeviceMotion.Plugin: the device's last GPS fix and compass
-// heading go to each listener when it starts listening and on each change.
+// heading go to each listener when it starts listening and on each change. Without the location
+// permission, listening doesn't start and no position is delivered.
 using System;
 using System.Threading.Tasks;
 using DeviceMotion.Plugin.Abstractions;
@@ -27,7 +28,7 @@ namespace Plugin.Geolocator.Abstractions
 
     public interface IGeolocator
     {
-        double DesiredAccuracy { get; set; }
+        double DesiredAccuracy { set; }
         bool IsListening { get; }
         event EventHandler<PositionEventArgs> PositionChanged;
         event EventHandler<PositionErrorEventArgs> PositionError;
@@ -48,7 +49,7 @@ namespace Plugin.Geolocator
             Position last;
             EventHandler<PositionEventArgs> changed;
 
-            public double DesiredAccuracy { get; set; } = 50;
+            public double DesiredAccuracy { set { } }
             public bool IsListening { get; private set; }
 
             public event EventHandler<PositionEventArgs> PositionChanged
@@ -66,6 +67,8 @@ namespace Plugin.Geolocator
 
             public Task<bool> StartListeningAsync(TimeSpan minimumTime, double minimumDistance, bool includeHeading = false, ListenerSettings listenerSettings = null)
             {
+                if (Permissions.PermissionsImplementation.Status(Permissions.Abstractions.Permission.LocationWhenInUse) != Permissions.Abstractions.PermissionStatus.Granted)
+                    return Task.FromResult(false);
                 IsListening = true;
                 Fix(last);
                 return Task.FromResult(true);

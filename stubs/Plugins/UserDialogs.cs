@@ -50,11 +50,11 @@ namespace Acr.UserDialogs
 
             public void Toast(string title, TimeSpan? dismissTimer = null) => Host.Print("toast: " + title);
 
-            // The line typed answers; the end of the input cancels.
+            // The line typed answers; an empty line or the end of the input cancels.
             public Task<PromptResult> PromptAsync(string message, string title = null, string okText = null, string cancelText = null, string placeholder = "", CancellationToken? cancelToken = null)
             {
                 string text = Host.Ask("prompt: " + message + " (" + placeholder + ")");
-                return Task.FromResult(new PromptResult(text != null, text ?? ""));
+                return Task.FromResult(new PromptResult(!string.IsNullOrEmpty(text), text ?? ""));
             }
         }
     }

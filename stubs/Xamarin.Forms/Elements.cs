@@ -10,18 +10,14 @@ namespace Xamarin.Forms
 {
     public class BindableProperty
     {
-        public string PropertyName { get; }
         public Type ReturnType { get; }
-        public Type DeclaringType { get; }
         public object DefaultValue { get; }
         internal Action<BindableObject, object, object> Changed;
         internal Func<BindableObject, object, object> Coerce;
 
         BindableProperty(string name, Type returnType, Type declaringType, object defaultValue)
         {
-            PropertyName = name;
             ReturnType = returnType;
-            DeclaringType = declaringType;
             DefaultValue = defaultValue ?? (returnType.IsValueType ? Activator.CreateInstance(returnType) : null);
         }
 
@@ -82,13 +78,7 @@ namespace Xamarin.Forms
 
     public class FocusEventArgs : EventArgs
     {
-        public FocusEventArgs(VisualElement visualElement, bool isFocused)
-        {
-            VisualElement = visualElement;
-            IsFocused = isFocused;
-        }
-        public VisualElement VisualElement { get; }
-        public bool IsFocused { get; }
+        public FocusEventArgs(VisualElement visualElement, bool isFocused) { }
     }
 
     public class VisualElement : Element
@@ -108,7 +98,6 @@ namespace Xamarin.Forms
         public double Scale { get => Get<double>(ScaleProperty); set => SetValue(ScaleProperty, value); }
 
         public bool IsFocused { get; private set; }
-        public event EventHandler<FocusEventArgs> Focused;
         public event EventHandler<FocusEventArgs> Unfocused;
 
         public bool Focus()
@@ -116,7 +105,6 @@ namespace Xamarin.Forms
             if (!IsFocused)
             {
                 IsFocused = true;
-                Focused?.Invoke(this, new FocusEventArgs(this, true));
                 OnFocusedByUser();
             }
             return true;
@@ -346,12 +334,7 @@ namespace Xamarin.Forms
 
     public class ValueChangedEventArgs : EventArgs
     {
-        public ValueChangedEventArgs(double oldValue, double newValue)
-        {
-            OldValue = oldValue;
-            NewValue = newValue;
-        }
-        public double OldValue { get; }
+        public ValueChangedEventArgs(double oldValue, double newValue) { NewValue = newValue; }
         public double NewValue { get; }
     }
 

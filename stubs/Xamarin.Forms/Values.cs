@@ -58,7 +58,6 @@ namespace Xamarin.Forms
         public static bool operator !=(Color a, Color b) => !(a == b);
         public override bool Equals(object obj) => obj is Color c && c == this;
         public override int GetHashCode() => (R, G, B, A).GetHashCode();
-        public override string ToString() => A < 0 ? "Default" : string.Format(CultureInfo.InvariantCulture, "#{0:X2}{1:X2}{2:X2}", (int)Math.Round(R * 255), (int)Math.Round(G * 255), (int)Math.Round(B * 255));
     }
 
     public struct Thickness
@@ -117,20 +116,14 @@ namespace Xamarin.Forms
         public static readonly LayoutOptions Center = new LayoutOptions(LayoutAlignment.Center, false);
         public static readonly LayoutOptions End = new LayoutOptions(LayoutAlignment.End, false);
         public static readonly LayoutOptions Fill = new LayoutOptions(LayoutAlignment.Fill, false);
-        public static readonly LayoutOptions StartAndExpand = new LayoutOptions(LayoutAlignment.Start, true);
-        public static readonly LayoutOptions CenterAndExpand = new LayoutOptions(LayoutAlignment.Center, true);
-        public static readonly LayoutOptions EndAndExpand = new LayoutOptions(LayoutAlignment.End, true);
         public static readonly LayoutOptions FillAndExpand = new LayoutOptions(LayoutAlignment.Fill, true);
     }
 
     public class Keyboard
     {
-        readonly string name;
-        Keyboard(string name) { this.name = name; }
-        public static Keyboard Default { get; } = new Keyboard("Default");
-        public static Keyboard Numeric { get; } = new Keyboard("Numeric");
-        public static Keyboard Text { get; } = new Keyboard("Text");
-        public override string ToString() => name;
+        Keyboard() { }
+        public static Keyboard Default { get; } = new Keyboard();
+        public static Keyboard Numeric { get; } = new Keyboard();
     }
 
     public enum TextAlignment { Start, Center, End }

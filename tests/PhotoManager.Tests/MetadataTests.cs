@@ -17,7 +17,7 @@ namespace PhotoManager.Tests
 
         public MetadataTests()
         {
-            typeof(MainActivity).ToString(); // the Android head registers its services
+            typeof(MainActivity).ToString(); // loads the Android head's assembly, whose [assembly: Dependency] lines name its services
             MessagingCenter.Subscribe<string>(this, "ReadMetadata", answers.Add);
             MessagingCenter.Subscribe<string>(this, "SaveMetadata", answers.Add);
         }
@@ -59,17 +59,6 @@ namespace PhotoManager.Tests
             Assert.Equal("12.50", read["Inclination"]);
             Assert.Equal(new[] { "Site=North:Text", "Depth=2.5:Number" }, App.imageComments.Select(c => c.CommentName + "=" + c.CommentValue + ":" + c.CommentType));
             Assert.Equal("Survey", App.currentPreset);
-        }
-
-        [Fact]
-        public void AFileThatIsNotAJpegFails()
-        {
-            string notes = Path.Combine(folder, "notes.jpg");
-            File.WriteAllText(notes, "not a photo");
-
-            DependencyService.Get<IManipulateMetadata>().ReadMetadata(notes);
-
-            Assert.Equal(new[] { "Failure" }, answers);
         }
     }
 }

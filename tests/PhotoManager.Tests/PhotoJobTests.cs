@@ -14,17 +14,24 @@ namespace PhotoManager.Tests
 
         static readonly string[] Sensors = { "allow", "gps -33.5 151.25 -12 4", "compass 90.5", "accel 0.5 6.9 6.9", "magnet 10 -20 -30" };
 
-        // A photo saved earlier by the app: a position and a comment naming the Survey template.
+        // A JPEG with these EXIF tags: tag, value, tag, value...
+        string Photo(string name, params string[] tags)
+        {
+            string photo = phone.Jpeg(name);
+            var exif = new ExifInterface(photo);
+            for (int i = 0; i < tags.Length; i += 2)
+                exif.SetAttribute(tags[i], tags[i + 1]);
+            exif.SaveAttributes();
+            return photo;
+        }
+
+        // Stands for a photo the app tagged earlier: its position and its comment, in the app's format but written here
+        // by hand, name the Survey template, which is saved in the data folder.
         string Tagged()
         {
-            string photo = phone.Jpeg("tagged.jpg");
-            var exif = new ExifInterface(photo);
-            exif.SetAttribute(ExifInterface.TagGpsLatitude, "10/1,30/1,0/100");
-            exif.SetAttribute(ExifInterface.TagGpsLatitudeRef, "N");
-            exif.SetAttribute(ExifInterface.TagGpsLongitude, "20/1,15/1,0/100");
-            exif.SetAttribute(ExifInterface.TagGpsLongitudeRef, "W");
-            exif.SetAttribute(ExifInterface.TagUserComment, "BELMETOComment::Site=North{Text},Inclination=3.00,Accuracy=5.00,Template=Survey");
-            exif.SaveAttributes();
+            string photo = Photo("tagged.jpg", ExifInterface.TagGpsLatitude, "10/1,30/1,0/100", ExifInterface.TagGpsLatitudeRef, "N",
+                ExifInterface.TagGpsLongitude, "20/1,15/1,0/100", ExifInterface.TagGpsLongitudeRef, "W",
+                ExifInterface.TagUserComment, "BELMETOComment::Site=North{Text},Inclination=3.00,Accuracy=5.00,Template=Survey");
             PresetHelpers.SavePreset(new Preset
             {
                 Name = "Survey", BackgroundColor = Color.Black, TextColor = Color.White,
@@ -47,15 +54,33 @@ namespace PhotoManager.Tests
             Assert.Equal("S", exif.GetAttribute(ExifInterface.TagGpsLatitudeRef));
             Assert.Equal("151/1,15/1,0/100", exif.GetAttribute(ExifInterface.TagGpsLongitude));
             Assert.Equal("E", exif.GetAttribute(ExifInterface.TagGpsLongitudeRef));
+            Assert.Equal("12/1", exif.GetAttribute(ExifInterface.TagGpsAltitude));
             Assert.Equal("1", exif.GetAttribute(ExifInterface.TagGpsAltitudeRef));
             Assert.Equal("9050/100", exif.GetAttribute(ExifInterface.TagGpsDestBearing));
+            Assert.Equal("M", exif.GetAttribute(ExifInterface.TagGpsDestBearingRef));
             Assert.Equal("BELMETOComment::Inclination=44.92,Accuracy=4.00", exif.GetAttribute(ExifInterface.TagUserComment));
+        }
+
+        [Fact]
+        public void CancelledCameraStopsTheSensorsAndRefusedLocationGivesNoPosition()
+        {
+            string output = phone.Run(Sensors.Concat(new[] { "tap buttonTakePhoto", "OK", "allow", "" }).ToArray());
+            Assert.StartsWith("[MainMenu]\n", Phone.LastPage(output));
+
+            var refused = new Phone();
+            output = refused.Run(Sensors.Skip(1).Prepend("deny").Concat(new[] { "tap buttonTakePhoto", "OK", "allow", refused.Jpeg("shot.jpg"),
+                "tap buttonNoPreset", "tap buttonLocation", "gps 1 2 3 4" }).ToArray());
+            var exif = new ExifInterface(refused.Shot);
+            Assert.Null(exif.GetAttribute(ExifInterface.TagGpsLatitude));
+            Assert.Null(exif.GetAttribute(ExifInterface.TagGpsAltitude));
+            Assert.Equal("9050/100", exif.GetAttribute(ExifInterface.TagGpsDestBearing));
+            Assert.Contains("label labelLat \"Waiting for GPS\"", Phone.LastPage(output));
         }
 
         [Fact]
         public void RefusedStorageShowsTheErrorAndOpensNoCamera()
         {
-            string output = phone.Run("allow", "tap buttonTakePhoto", "OK", "deny", "tap buttonTakePhoto", "deny");
+            string output = phone.Run("allow", "tap buttonTakePhoto", "OK", "deny", "Cancel", "tap buttonTakePhoto", "deny", "Cancel");
 
             Assert.Contains("? alert: Error: This app needs access to your storage to take and save photos [Cancel]", output);
             Assert.Single(output.Split("? alert: Notice").Skip(1));
@@ -63,15 +88,16 @@ namespace PhotoManager.Tests
         }
 
         [Fact]
-        public void PickPhotoReadsItOrSaysItFailed()
+        public void PickPhotoGoneCancelledOrNoImage()
         {
             File.WriteAllText(Path.Combine(phone.Folder, "notes.jpg"), "not a photo");
 
-            string output = phone.Run("allow", "tap buttonPickPhoto", "allow", Path.Combine(phone.Folder, "notes.jpg"), "Ok",
-                "tap buttonPickPhoto", phone.Jpeg("plain.jpg"));
+            string output = phone.Run("allow", "tap buttonPickPhoto", "allow", Path.Combine(phone.Folder, "gone.jpg"), "Ok",
+                "tap buttonPickPhoto", "", "tap buttonPickPhoto", Path.Combine(phone.Folder, "notes.jpg"),
+                "tap buttonNoPreset", "tap buttonContinue", "tap buttonSave", "Ok");
 
             Assert.Contains("? alert: Failed to load the selected image [Ok]", output);
-            Assert.StartsWith("[PresetPage]", Phone.LastPage(output));
+            Assert.Contains("? alert: Failed to save notes.jpg [Ok]", output);
         }
 
         [Fact]
@@ -91,24 +117,61 @@ namespace PhotoManager.Tests
         }
 
         [Fact]
-        public void TemplatesPageInThePhotoFlowChoosesATemplateOrNone()
+        public void TemplatesPageInThePhotoFlowChoosesATemplate()
         {
             Tagged();
             string output = phone.Run("allow", "tap buttonPickPhoto", "allow", phone.Jpeg("plain.jpg"), "tap Survey", "tap buttonContinue");
             Assert.Contains("entry \"South\"", Phone.LastPage(output));
+        }
 
-            output = phone.Run("allow", "tap buttonPickPhoto", "allow", phone.Jpeg("plain.jpg"), "tap buttonNoPreset", "tap buttonContinue");
-            Assert.StartsWith("[CommentPage]", Phone.LastPage(output));
-            Assert.DoesNotContain("South", Phone.LastPage(output));
+        [Fact]
+        public void TemplateCreatedInThePhotoFlowIsUsed()
+        {
+            string photo = phone.Jpeg("plain.jpg");
+            string output = phone.Run("allow", "tap buttonPickPhoto", "allow", photo, "tap Create New", "type entryName Trees", "tap buttonComments",
+                "tap buttonAdd", "type entryName Species", "type entryValue Oak", "tap buttonConfirm", "back", "tap ButtonCreate", "tap buttonContinue", "tap buttonSave");
+
+            string comments = output.Substring(output.LastIndexOf("[CommentPage]"));
+            Assert.Contains("label \"Species\"", comments);
+            Assert.Contains("button buttonLoadPreset", comments);
+            Assert.EndsWith(",Template=Trees", new ExifInterface(photo).GetAttribute(ExifInterface.TagUserComment));
+        }
+
+        [Fact]
+        public void LoadedTemplateKeepsItsNumberComments()
+        {
+            string photo = Tagged();
+            PresetHelpers.SavePreset(new Preset { Name = "Trees", BackgroundColor = Color.Black, TextColor = Color.White,
+                Comments = new[] { new Comment { CommentName = "Height", CommentValue = "12", CommentType = "Number" } }.ToList() }, phone.DataFolder);
+
+            phone.Run("allow", "tap buttonPickPhoto", "allow", photo, "tap buttonContinue", "tap buttonLoadPreset", "tap Trees", "tap buttonSave");
+
+            Assert.Contains("Height=12{Number}", new ExifInterface(photo).GetAttribute(ExifInterface.TagUserComment));
+        }
+
+        [Fact]
+        public void PositionFractionsAreReadByTheirOwnDenominators()
+        {
+            // as another camera stores them
+            string photo = Photo("camera.jpg", ExifInterface.TagGpsLatitude, "48/1,51/1,756/25", ExifInterface.TagGpsLatitudeRef, "N",
+                ExifInterface.TagGpsLongitude, "2/1,17/1,40/1", ExifInterface.TagGpsLongitudeRef, "E", ExifInterface.TagGpsAltitude, "355/10",
+                ExifInterface.TagGpsAltitudeRef, "0", ExifInterface.TagGpsDestBearing, "181/2", ExifInterface.TagGpsDestBearingRef, "M");
+
+            string variables = Phone.LastPage(phone.Run("allow", "tap buttonPickPhoto", "allow", photo, "tap buttonNoPreset"));
+
+            Assert.Contains("entry entryLat \"48.858", variables);
+            Assert.Contains("entry entryAlt \"35.5", variables);
+            Assert.Contains("entry entryBrg \"90.5", variables);
         }
 
         [Fact]
         public void GpsPanelWaitsShowsLiveValuesAcceptsAndCancels()
         {
             string output = phone.Run("allow", "tap buttonPickPhoto", "allow", phone.Jpeg("plain.jpg"), "tap buttonNoPreset",
-                "tap buttonLocation", "gps 51.5 -0.125 35 4", "tap buttonLocAccept",
+                "type entryLat 5a", "tap buttonLocation", "gps 51.5 -0.125 35 4", "tap buttonLocAccept",
                 "tap buttonLocation", "gps 1 2 3 4", "tap buttonLocCancel", "tap buttonBack", "Leave");
 
+            Assert.Contains("the numeric keyboard can't type: 5a", output);
             Assert.Contains("label labelLat \"Waiting for GPS\"", output);
             Assert.Contains("label labelLat \"51.50000000\"", output);
             string accepted = output.Substring(output.IndexOf("> tap buttonLocAccept"));

@@ -9,7 +9,7 @@ namespace PhotoManager.Tests
         {
             string output = new Phone().Run("allow");
 
-            Assert.StartsWith("? permission: LocationWhenInUse", output);
+            Assert.StartsWith("? permission: android.permission.ACCESS_FINE_LOCATION", output);
             string menu = Phone.LastPage(output);
             Assert.StartsWith("[MainMenu]", menu);
             Assert.Contains("button buttonTakePhoto", menu);

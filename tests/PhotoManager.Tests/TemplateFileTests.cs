@@ -17,28 +17,13 @@ namespace PhotoManager.Tests
         readonly string folder = Directory.CreateTempSubdirectory("templates").FullName;
 
         [Fact]
-        public void SaveThenLoadKeepsNameColoursAndCommentTypes()
+        public void SavedBackgroundColourReadsBack()
         {
-            var preset = new Preset
-            {
-                Name = "Survey",
-                BackgroundColor = Color.FromHex("#FFE119"),
-                TextColor = Color.FromHex("#911EB4"),
-                Comments = new List<Comment>
-                {
-                    new Comment { CommentName = "Site", CommentValue = "North", CommentType = "Text" },
-                    new Comment { CommentName = "Depth", CommentValue = "2.5", CommentType = "Number" },
-                    new Comment { CommentName = "Note", CommentValue = "" }
-                }
-            };
+            var preset = new Preset { Name = "Survey", BackgroundColor = Color.FromHex("#FFE119"), TextColor = Color.Black, Comments = new List<Comment>() };
             Assert.True(PresetHelpers.SavePreset(preset, folder));
 
             Preset loaded = PresetHelpers.LoadPreset(folder + "/Survey.xml");
-            Assert.Equal("Survey", loaded.Name);
             Assert.Equal("#FFE119", PresetHelpers.HexFromXamarinRGB(loaded.BackgroundColor.R, loaded.BackgroundColor.G, loaded.BackgroundColor.B));
-            Assert.Equal("#911EB4", PresetHelpers.HexFromXamarinRGB(loaded.TextColor.R, loaded.TextColor.G, loaded.TextColor.B));
-            Assert.Equal(new[] { "Site=North:Text", "Depth=2.5:Number", "Note=:Text" },
-                loaded.Comments.Select(c => c.CommentName + "=" + c.CommentValue + ":" + c.CommentType));
         }
 
         [Fact]

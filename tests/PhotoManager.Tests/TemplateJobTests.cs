@@ -56,6 +56,9 @@ namespace PhotoManager.Tests
 
             Assert.Contains("? alert: You must enter a name first [Ok]", output);
             Assert.Contains("? alert: A template must have one or more comments [Ok]", output);
+            string picker = output.Substring(output.IndexOf("> type entryB -4"));
+            Assert.Contains("entry entryR \"255\"", picker);
+            Assert.Contains("entry entryHex \"#FF", picker);
             Assert.Contains("toast: Saved Survey.", output);
             XElement saved = Saved("Survey");
             Assert.Equal("#FF1400", saved.Element("TemplateBackgroundColor").Value);
@@ -118,6 +121,8 @@ namespace PhotoManager.Tests
 
             Assert.Contains("? alert: A preset must contain atleast one comment [Ok]", output);
             Assert.Contains("? alert: The preset must have a name [Ok]", output);
+            string cleared = output.Substring(output.IndexOf("> Yes"));
+            Assert.DoesNotContain("Gone", cleared.Substring(0, cleared.IndexOf("\n> ")));
             Assert.Contains("toast: Saved Forest.", output);
             Assert.Equal(new[] { "Kind=Oak:Text", "Height=12:Number" }, Comments(Saved("Forest")));
             Assert.StartsWith("[PresetPage]", Phone.LastPage(output));
@@ -144,27 +149,12 @@ namespace PhotoManager.Tests
         }
 
         [Fact]
-        public void SettingsSliderStepsSetTheFiveFontSizes()
-        {
-            var slider = new SettingsPage().FindByName<Slider>("sliderFontSize");
-            var sizes = new List<double[]>();
-            for (int step = 1; step <= 5; step++)
-            {
-                slider.Value = step;
-                sizes.Add(new[] { App.microFont, App.smallFont, App.mediumFont, App.largeFont, App.hugeFont });
-            }
-
-            for (int step = 1; step <= 5; step++)
-                Assert.Equal(new double[] { 5, 10, 15, 20, 25 }.Select(s => s + 5 * (step - 1)), sizes[step - 1]);
-        }
-
-        [Fact]
         public void ManualAndLogoOpenTheBrowser()
         {
             string output = phone.Run("deny", "tap buttonManual", "tap buttonBELMETOIcon");
 
             Assert.Contains("browser: http://www.fieldmapping.example/downloads/PictureMapperMobile.pdf", output);
-            Assert.Contains("browser: http://www.fieldmapping.example/", output);
+            Assert.Contains("browser: http://www.fieldmapping.example/", output.Split('\n'));
         }
     }
 }

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using Xamarin.Forms;
 using PhotoManager.Views;
+using PhotoManager.Services;
 
 namespace PhotoManager
 {
@@ -36,6 +37,7 @@ namespace PhotoManager
         public App()
         {
             datapath = Environment.GetFolderPath(Environment.SpecialFolder.Personal);
+            presetList = PresetHelpers.LoadAllPresets(datapath);
             MainPage = new NavigationPage(new MainMenu());
         }
     }

@@ -175,31 +175,18 @@ namespace PhotoManager.Droid
         private string parseLatLngDD(string tag)
         {
             var array = tag.Split(new[] { ',' });
-            // split off the /1 denominators
-            var number1 = array[0].Split(new[] { '/' })[0];
-            var number2 = array[1].Split(new[] { '/' })[0];
-            var number3 = array[2].Split(new[] { '/' })[0];
-
-            double dNum1, dNum2, dNum3;
-            double.TryParse(number1, out dNum1);
-            double.TryParse(number2, out dNum2);
-            double.TryParse(number3, out dNum3);
+            // divide each part by its own denominator
+            double dNum1 = rationalToDouble(array[0]);
+            double dNum2 = rationalToDouble(array[1]);
+            double dNum3 = rationalToDouble(array[2]);
             // convert to base 10
-            double DD = dNum1 + (dNum2 / 60.00) + (dNum3 / 100.00 / 3600.00);
+            double DD = dNum1 + (dNum2 / 60.00) + (dNum3 / 3600.00);
             return DD.ToString();
         }
 
         private string parseBrg(string brg)
         {
-            string[] array = { };
-            array = brg.Split(new[] { '/' });
-
-            var number1 = array[0];
-
-            double dNum1;
-            double.TryParse(number1, out dNum1);
-
-            number1 = (dNum1 / 100.0).ToString();
+            var number1 = rationalToDouble(brg).ToString();
 
             return number1;
 
@@ -411,7 +398,17 @@ namespace PhotoManager.Droid
 
         private string tagToAlt(string tag)
         {
-            return tag.Split(new[] { '/' })[0];
+            return rationalToDouble(tag).ToString();
+        }
+
+        // "num/den" as a number
+        private double rationalToDouble(string tag)
+        {
+            var array = tag.Split(new[] { '/' });
+            double num, den;
+            double.TryParse(array[0], out num);
+            double.TryParse(array[1], out den);
+            return num / den;
         }
 
         private string brgToTag(string brg)

@@ -1,9 +1,12 @@
 // Stand-in for Android.App, Android.Content, Android.OS, Android.Net, Android.Provider and the support
-// FileProvider: activities, intents and the app's storage. The camera and the gallery are the device's:
-// the camera copies the JPEG it is given into the EXTRA_OUTPUT file, the gallery hands back the file picked.
+// FileProvider: activities, intents, permissions, the media store and the app's storage. The camera and the
+// gallery are the device's: the camera copies the JPEG it is given into the EXTRA_OUTPUT file, the gallery
+// hands back a content:// address of the file picked. Granted permissions are kept in the device's storage.
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using Android.Content;
+using Android.Database;
 using Android.Content.PM;
 using Android.Content.Res;
 using Android.OS;
@@ -37,7 +40,18 @@ namespace Android.App
 
         protected virtual void OnActivityResult(int requestCode, Result resultCode, Intent data) { }
 
+        public virtual void OnRequestPermissionsResult(int requestCode, string[] permissions, Permission[] grantResults) { }
+
         internal void Launch() => OnCreate(null);
+
+        // The system asks the user for each permission not granted yet and hands the answers to the activity.
+        public void RequestPermissions(string[] permissions, int requestCode)
+        {
+            foreach (string permission in permissions)
+                if (CheckSelfPermission(permission) != Permission.Granted && Host.Ask("permission: " + permission + " [allow|deny]") == "allow")
+                    System.IO.File.AppendAllLines(Granted, new[] { permission });
+            OnRequestPermissionsResult(requestCode, permissions, permissions.Select(CheckSelfPermission).ToArray());
+        }
 
         public void StartActivityForResult(Intent intent, int requestCode)
         {
@@ -46,13 +60,19 @@ namespace Android.App
             if (intent.Action == MediaStore.ActionImageCapture)
             {
                 path = Host.Ask("camera: the path of the JPEG shot (empty: cancel)");
-                if (!string.IsNullOrEmpty(path))
+                if (System.IO.File.Exists(path))
                     System.IO.File.Copy(path, ((Uri)intent.Extras[MediaStore.ExtraOutput]).FilePath, true);
+                else if (!string.IsNullOrEmpty(path))
+                {
+                    Host.Print("camera: no such file, cancelled: " + path);
+                    path = null;
+                }
             }
             else if (intent.Action == Intent.ActionChooser)
             {
                 path = Host.Ask("gallery: the path of the JPEG picked (empty: cancel)");
-                data = new Intent { Data = Uri.FromFile(new Java.IO.File(path ?? "")) };
+                if (!string.IsNullOrEmpty(path))
+                    data = new Intent { Data = ContentResolver.Add(path) };
             }
             OnActivityResult(requestCode, string.IsNullOrEmpty(path) ? Result.Canceled : Result.Ok, data);
         }
@@ -70,6 +90,13 @@ namespace Android.Content
 
         public PackageManager PackageManager { get; } = new PackageManager();
         public Resources Resources { get; } = new Resources();
+        public ContentResolver ContentResolver { get; } = new ContentResolver();
+
+        // The permissions the user granted, a line each.
+        internal static string Granted => System.IO.Path.Combine(Storage, "granted-permissions");
+
+        public Permission CheckSelfPermission(string permission)
+            => System.IO.File.Exists(Granted) && System.IO.File.ReadAllLines(Granted).Contains(permission) ? Permission.Granted : Permission.Denied;
 
         public Java.Lang.Object GetSystemService(string name) => name == SensorService ? Android.Hardware.SensorManager.Device : null;
 
@@ -83,6 +110,36 @@ namespace Android.Content
 
     public class ComponentName : Java.Lang.Object { }
 
+    // The media store: each image the gallery hands over gets a content://media/external/images/media/N
+    // address, and a query on it answers the file's path in the _data column.
+    public class ContentResolver : Java.Lang.Object
+    {
+        static readonly List<string> images = new List<string>();
+
+        internal static Uri Add(string path)
+        {
+            images.Add(path);
+            return new Uri { Address = "content://media/external/images/media/" + images.Count };
+        }
+
+        public ICursor Query(Uri uri, string[] projection, string selection, string[] selectionArgs, string sortOrder)
+        {
+            string path = images[int.Parse(uri.Address.Substring(uri.Address.LastIndexOf('/') + 1)) - 1];
+            return new Cursor(projection, projection.Select(column => column == MediaStore.Images.Media.InterfaceConsts.Data ? path : null).ToArray());
+        }
+
+        class Cursor : Java.Lang.Object, ICursor
+        {
+            readonly string[] columns, row;
+            bool onRow;
+            public Cursor(string[] columns, string[] row) { this.columns = columns; this.row = row; }
+            public bool MoveToFirst() => onRow = true;
+            public int GetColumnIndex(string columnName) => System.Array.IndexOf(columns, columnName);
+            public string GetString(int columnIndex) => onRow ? row[columnIndex] : throw new InvalidOperationException("Index -1 requested: move to the first row first");
+            public void Dispose() { }
+        }
+    }
+
     public class Intent : Java.Lang.Object
     {
         public const string ActionGetContent = "android.intent.action.GET_CONTENT";
@@ -93,15 +150,11 @@ namespace Android.Content
         public Intent(string action) { Action = action; }
 
         public string Action { get; private set; }
-        public string Type { get; private set; }
         public Uri Data { get; set; }
         internal Dictionary<string, object> Extras { get; } = new Dictionary<string, object>();
 
-        public Intent SetType(string type)
-        {
-            Type = type;
-            return this;
-        }
+        // The gallery hands back images only.
+        public Intent SetType(string type) => this;
 
         public Intent SetAction(string action)
         {
@@ -136,6 +189,18 @@ namespace Android.Content
 namespace Android.Content.PM
 {
     public class PackageManager : Java.Lang.Object { }
+
+    public enum Permission { Denied = -1, Granted = 0 }
+}
+
+namespace Android.Database
+{
+    public interface ICursor : IDisposable
+    {
+        bool MoveToFirst();
+        int GetColumnIndex(string columnName);
+        string GetString(int columnIndex);
+    }
 }
 
 namespace Android.Content.Res
@@ -152,7 +217,6 @@ namespace Android.Util
     public class DisplayMetrics : Java.Lang.Object
     {
         public int WidthPixels { get; } = 1080;
-        public int HeightPixels { get; } = 2160;
         public float Density { get; } = 2.625f;
     }
 }
@@ -173,16 +237,8 @@ namespace Android.Net
 {
     public class Uri : Java.Lang.Object, IParcelable
     {
-        internal string FilePath;
-        string scheme;
-
-        public string Path => scheme == "file" ? FilePath : "/" + System.IO.Path.GetFileName(FilePath);
-
-        public static Uri FromFile(Java.IO.File file) => new Uri { FilePath = file.AbsolutePath, scheme = "file" };
-
-        internal static Uri Content(string authority, Java.IO.File file) => new Uri { FilePath = file.AbsolutePath, scheme = "content://" + authority };
-
-        public override string ToString() => scheme == "file" ? "file://" + FilePath : scheme + Path;
+        internal string Address;
+        internal string FilePath; // the file a FileProvider address gives access to
     }
 }
 
@@ -192,6 +248,17 @@ namespace Android.Provider
     {
         public const string ActionImageCapture = "android.media.action.IMAGE_CAPTURE";
         public const string ExtraOutput = "output";
+
+        public static class Images
+        {
+            public static class Media
+            {
+                public static class InterfaceConsts
+                {
+                    public const string Data = "_data";
+                }
+            }
+        }
     }
 }
 
@@ -199,7 +266,8 @@ namespace Android.Support.V4.Content
 {
     public static class FileProvider
     {
-        public static Uri GetUriForFile(Context context, string authority, Java.IO.File file) => Uri.Content(authority, file);
+        public static Uri GetUriForFile(Context context, string authority, Java.IO.File file)
+            => new Uri { Address = "content://" + authority + "/" + System.IO.Path.GetFileName(file.AbsolutePath), FilePath = file.AbsolutePath };
     }
 }
 

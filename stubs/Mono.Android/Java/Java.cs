@@ -12,7 +12,6 @@ namespace Java.IO
         public File(File parent, string child) : this(System.IO.Path.Combine(parent.AbsolutePath, child)) { }
 
         public string AbsolutePath { get; }
-        public string Path => AbsolutePath;
 
         public bool Exists() => System.IO.File.Exists(AbsolutePath) || System.IO.Directory.Exists(AbsolutePath);
 

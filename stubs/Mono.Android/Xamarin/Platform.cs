@@ -1,5 +1,5 @@
 // Stand-in for Xamarin.Forms.Platform.Android: Forms.Init, the activity that loads the Forms application,
-// and renderers, which run for their elements when a page is shown. Widgets keep the state renderers set.
+// and renderers, which run for their elements when a page is shown. A field keeps the background its renderer sets.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -17,11 +17,9 @@ namespace Android.Widget
     public class EditText : Java.Lang.Object
     {
         public Android.Graphics.Drawables.Drawable Background { get; set; } = new Android.Graphics.Drawables.Drawable();
-        public int MaxLines { get; private set; } = int.MaxValue;
-        public int[] Padding { get; private set; } = new int[4];
 
-        public void SetPadding(int left, int top, int right, int bottom) => Padding = new[] { left, top, right, bottom };
-        public void SetMaxLines(int maxLines) => MaxLines = maxLines;
+        public void SetPadding(int left, int top, int right, int bottom) { }
+        public void SetMaxLines(int maxLines) { }
     }
 }
 
@@ -54,18 +52,12 @@ namespace Xamarin.Forms.Platform.Android
 
     public class ElementChangedEventArgs<TElement> : EventArgs where TElement : Element
     {
-        public ElementChangedEventArgs(TElement oldElement, TElement newElement)
-        {
-            OldElement = oldElement;
-            NewElement = newElement;
-        }
-        public TElement OldElement { get; }
+        public ElementChangedEventArgs(TElement oldElement, TElement newElement) { NewElement = newElement; }
         public TElement NewElement { get; }
     }
 
     public interface IVisualElementRenderer
     {
-        VisualElement Element { get; }
         void SetElement(VisualElement element);
     }
 
@@ -73,7 +65,6 @@ namespace Xamarin.Forms.Platform.Android
     {
         public TView Element { get; private set; }
         public TNativeView Control { get; protected set; }
-        VisualElement IVisualElementRenderer.Element => Element;
 
         public void SetElement(VisualElement element)
         {

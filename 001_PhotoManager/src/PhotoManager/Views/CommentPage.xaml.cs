@@ -436,7 +436,7 @@ namespace PhotoManager.Views
 
                                 if (!ex)
                                 {
-                                    App.fullComments.Add(new Field { FieldName = C.CopyName(), FieldValue = C.CopyValue(), FieldDefault = C.CopyValue() });
+                                    App.fullComments.Add(new Field { FieldName = C.CopyName(), FieldValue = C.CopyValue(), FieldDefault = C.CopyValue(), CommentType = C.CopyType() });
                                     this.stackComments.Children.Add(CreateComment(C.CopyName(), C.CopyValue(), C.CopyType()));
                                 }
                             }

@@ -219,6 +219,7 @@ namespace PhotoManager.Views
 								UserDialogs.Instance.Toast("Saved " + App.editingPreset.Name + ".", TimeSpan.FromSeconds(1));
 								if (App.moveToVariables)
 								{
+									App.currentPreset = App.editingPreset.Name;
 									App.moveToVariables = false;
 									await Navigation.PushAsync(new VariablePage(), true);
 								}
@@ -239,6 +240,7 @@ namespace PhotoManager.Views
 					UserDialogs.Instance.Toast("Saved " + App.editingPreset.Name + ".", TimeSpan.FromSeconds(1));
                     if (App.moveToVariables)
 					{
+						App.currentPreset = App.editingPreset.Name;
 						App.moveToVariables = false;
 						await Navigation.PushAsync(new VariablePage(), true);
 					}
@@ -259,6 +261,7 @@ namespace PhotoManager.Views
 					UserDialogs.Instance.Toast("Saved " + App.editingPreset.Name + ".", TimeSpan.FromSeconds(1));
 					if (App.moveToVariables)
 					{
+						App.currentPreset = App.editingPreset.Name;
 						App.moveToVariables = false;
 						await Navigation.PushAsync(new VariablePage(), true);
 					}

@@ -1,11 +1,10 @@
-// Stand-in for Android.Media.ExifInterface: reads and writes the JPEG's EXIF through SixLabors.ImageSharp, in Android's string forms.
+// Stand-in for Android.Media.ExifInterface: reads the JPEG's EXIF through SixLabors.ImageSharp, in Android's string forms, and writes the EXIF block in place, leaving the image's bytes as they were.
 using System;
+using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
 using System.Linq;
 using SixLabors.ImageSharp;
-using SixLabors.ImageSharp.Formats;
-using SixLabors.ImageSharp.Formats.Jpeg;
 using SixLabors.ImageSharp.Metadata.Profiles.Exif;
 
 namespace Android.Media
@@ -23,26 +22,30 @@ namespace Android.Media
         public const string TagSubjectDistance = "SubjectDistance";
         public const string TagUserComment = "UserComment";
 
+        // An APP1 segment's marker, length and "Exif\0\0" come before its TIFF data.
+        private const int ExifHeaderEnd = 10;
+        private static readonly byte[] ExifId = { (byte)'E', (byte)'x', (byte)'i', (byte)'f', 0, 0 };
+
         private readonly string filename;
         private readonly ExifProfile profile;
 
+        // Throws only when the file cannot be opened; a file that is not a JPEG, or has no EXIF, loads no tags.
         public ExifInterface(string filename)
         {
             this.filename = filename ?? throw new ArgumentNullException(nameof(filename));
-            IImageInfo info;
+            byte[] data;
             try
             {
-                info = Image.Identify(filename);
+                data = File.ReadAllBytes(filename);
             }
-            catch (Exception e) when (e is ImageFormatException || e is NotSupportedException)
+            catch (UnauthorizedAccessException e)
             {
-                throw new IOException("Not a readable image: " + filename, e);
+                throw new FileNotFoundException(e.Message, filename, e);
             }
-            if (info == null)
-            {
-                throw new IOException("Not a readable image: " + filename);
-            }
-            profile = info.Metadata.ExifProfile ?? new ExifProfile();
+            var segments = ExifSegments(data, out _);
+            profile = segments == null || segments.Count == 0
+                ? new ExifProfile()
+                : new ExifProfile(data.Skip(segments[0].Start + ExifHeaderEnd).Take(segments[0].End - segments[0].Start - ExifHeaderEnd).ToArray());
         }
 
         public string GetAttribute(string tag)
@@ -108,24 +111,81 @@ namespace Android.Media
             }
         }
 
+        // Replaces the JPEG's EXIF segment with the current tags without decoding the image: every other byte stays as it was.
         public void SaveAttributes()
         {
             try
             {
-                using (var image = Image.Load(filename, out IImageFormat format))
+                byte[] data = File.ReadAllBytes(filename);
+                var segments = ExifSegments(data, out int insertAt) ?? throw new IOException("Not a JPEG: " + filename);
+                // ImageSharp writes values in the order it holds them but reads short ones back first: write what a re-read
+                // holds, so that saving the file again gives the same bytes.
+                var reread = new ExifProfile(profile.ToByteArray());
+                byte[] tiff = reread.Values.Count == 0 ? null : reread.ToByteArray();
+                using (var output = new MemoryStream(data.Length + (tiff?.Length ?? 0) + ExifHeaderEnd))
                 {
-                    if (!(format is JpegFormat))
+                    output.Write(data, 0, insertAt);
+                    if (tiff != null && tiff.Length > 0)
                     {
-                        throw new IOException("ExifInterface can only save JPEG files: " + filename);
+                        int length = 2 + ExifId.Length + tiff.Length;
+                        if (length > ushort.MaxValue)
+                        {
+                            throw new IOException("EXIF data too large to save: " + filename);
+                        }
+                        output.Write(new byte[] { 0xFF, 0xE1, (byte)(length >> 8), (byte)length }, 0, 4);
+                        output.Write(ExifId, 0, ExifId.Length);
+                        output.Write(tiff, 0, tiff.Length);
                     }
-                    image.Metadata.ExifProfile = profile;
-                    image.Save(filename, new JpegEncoder());
+                    int pos = insertAt;
+                    foreach (var (start, end) in segments)
+                    {
+                        output.Write(data, pos, start - pos);
+                        pos = end;
+                    }
+                    output.Write(data, pos, data.Length - pos);
+                    File.WriteAllBytes(filename, output.ToArray());
                 }
             }
-            catch (Exception e) when (e is ImageFormatException || e is NotSupportedException)
+            catch (UnauthorizedAccessException e)
             {
                 throw new IOException("Cannot save EXIF to " + filename, e);
             }
+        }
+
+        // Walks the marker segments before the image data (SOS) and returns the [Start, End) byte ranges of the APP1 "Exif\0\0"
+        // ones, or null when the bytes do not start with SOI. A new EXIF segment goes after SOI and a leading APP0 (JFIF).
+        private static List<(int Start, int End)> ExifSegments(byte[] data, out int insertAt)
+        {
+            insertAt = 2;
+            if (data.Length < 2 || data[0] != 0xFF || data[1] != 0xD8)
+            {
+                return null;
+            }
+            var found = new List<(int Start, int End)>();
+            int pos = 2;
+            while (pos + 4 <= data.Length && data[pos] == 0xFF && data[pos + 1] != 0xDA && data[pos + 1] != 0xD9)
+            {
+                if (data[pos + 1] == 0xFF)
+                {
+                    pos++; // a fill byte before the marker
+                    continue;
+                }
+                int end = pos + 2 + (data[pos + 2] << 8 | data[pos + 3]);
+                if (end < pos + 4 || end > data.Length)
+                {
+                    break;
+                }
+                if (data[pos + 1] == 0xE0 && pos == 2)
+                {
+                    insertAt = end;
+                }
+                else if (data[pos + 1] == 0xE1 && end - pos >= ExifHeaderEnd && data.Skip(pos + 4).Take(ExifId.Length).SequenceEqual(ExifId))
+                {
+                    found.Add((pos, end));
+                }
+                pos = end;
+            }
+            return found;
         }
 
         private void SetString(ExifTag<string> tag, string value)

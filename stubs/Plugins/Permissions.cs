@@ -40,8 +40,10 @@ namespace Plugin.Permissions
             => permission == Permission.Storage ? "android.permission.WRITE_EXTERNAL_STORAGE"
                 : permission == Permission.Camera ? "android.permission.CAMERA" : "android.permission.ACCESS_FINE_LOCATION";
 
-        internal static PermissionStatus Status(Permission permission)
-            => Application.Context.CheckSelfPermission(Name(permission)) == Android.Content.PM.Permission.Granted ? PermissionStatus.Granted : PermissionStatus.Denied;
+        static PermissionStatus Status(Android.Content.PM.Permission granted)
+            => granted == Android.Content.PM.Permission.Granted ? PermissionStatus.Granted : PermissionStatus.Denied;
+
+        internal static PermissionStatus Status(Permission permission) => Status(Application.Context.CheckSelfPermission(Name(permission)));
 
         public Task<PermissionStatus> CheckPermissionStatusAsync(Permission permission) => Task.FromResult(Status(permission));
 
@@ -58,7 +60,7 @@ namespace Plugin.Permissions
             if (!pending.TryGetValue(requestCode, out var request))
                 return;
             pending.Remove(requestCode);
-            request.Result.SetResult(request.Asked.ToDictionary(p => p, p => grantResults[System.Array.IndexOf(permissions, Name(p))] == Android.Content.PM.Permission.Granted ? PermissionStatus.Granted : PermissionStatus.Denied));
+            request.Result.SetResult(request.Asked.ToDictionary(p => p, p => Status(grantResults[System.Array.IndexOf(permissions, Name(p))])));
         }
     }
 }

@@ -125,7 +125,7 @@ namespace Android.Media
                 using (var output = new MemoryStream(data.Length + (tiff?.Length ?? 0) + ExifHeaderEnd))
                 {
                     output.Write(data, 0, insertAt);
-                    if (tiff != null && tiff.Length > 0)
+                    if (tiff != null)
                     {
                         int length = 2 + ExifId.Length + tiff.Length;
                         if (length > ushort.MaxValue)

@@ -10,7 +10,7 @@ using Plugin.Permissions.Abstractions;
 
 namespace Plugin.Permissions.Abstractions
 {
-    public enum Permission { Unknown, Camera, Location, LocationWhenInUse, Storage }
+    public enum Permission { Unknown, Camera, Location, LocationWhenInUse, Photos, Storage }
     public enum PermissionStatus { Denied, Disabled, Granted, Restricted, Unknown }
 
     public interface IPermissions

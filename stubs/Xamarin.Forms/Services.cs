@@ -31,6 +31,12 @@ namespace Xamarin.Forms
             list.Add(s);
         }
 
+        public static void Unsubscribe<TSender>(object subscriber, string message) where TSender : class
+        {
+            if (subscriptions.TryGetValue((message, typeof(TSender)), out var list))
+                list.RemoveAll(s => s.Subscriber.Target == subscriber);
+        }
+
         public static void Send<TSender>(TSender sender, string message) where TSender : class
         {
             if (!subscriptions.TryGetValue((message, typeof(TSender)), out var list))

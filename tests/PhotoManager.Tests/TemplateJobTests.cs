@@ -92,6 +92,12 @@ namespace PhotoManager.Tests
             Assert.Contains("? alert: Leave without saving changes? [Leave|Stay]", output);
             Assert.False(File.Exists(Path.Combine(phone.DataFolder, "Survey.xml")));
             Assert.Equal(new[] { "Site=North:Text" }, Comments(Saved("Plots")));
+
+            // onto another template's name, overwriting it
+            Template("Trees", Text("Kind", "Oak"));
+            phone.Run("deny", "tap buttonPresets", "tap Plots", "tap buttonEditPreset", "type entryName Trees", "tap ButtonCreate", "Yes");
+            Assert.False(File.Exists(Path.Combine(phone.DataFolder, "Plots.xml")));
+            Assert.Equal(new[] { "Site=North:Text" }, Comments(Saved("Trees")));
         }
 
         [Fact]
@@ -132,7 +138,8 @@ namespace PhotoManager.Tests
         public void NewCommentStripsCharactersAndChecksNumbers()
         {
             string output = phone.Run(Script("deny", "tap buttonPresets", "tap Create New", "type entryName Survey", "tap buttonComments",
-                NewComment("S,i.t\\e/", "North"), "OK", NewComment("Depth", "deep", "Number"), "Ok", "type entryValue 2.5", "tap buttonConfirm",
+                NewComment("S,i.t\\e/", "North"), "OK", "tap buttonAdd", "tap buttonType", "Number", "tap buttonConfirm", "Ok",
+                "type entryName Depth", "type entryValue deep", "tap buttonConfirm", "Ok", "type entryValue 2.5", "tap buttonConfirm",
                 "back", "tap ButtonCreate"));
 
             Assert.Contains("? alert: Notice: The chosen name contains an unsupported character: ',', '.', '\\' or '/'. This character has been removed [OK]", output);

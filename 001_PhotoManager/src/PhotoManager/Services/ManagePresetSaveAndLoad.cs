@@ -96,7 +96,7 @@ namespace PhotoManager.Services
         public static List<Preset> LoadAllPresets(string directory)
         {
             List<Preset> presets = new List<Preset>();
-            foreach(string file in FileOperation.listFiles(App.datapath))
+            foreach(string file in FileOperation.listFiles(directory) ?? new List<string>())
             {
                 if(file.ToUpper().EndsWith(".XML"))
                 {

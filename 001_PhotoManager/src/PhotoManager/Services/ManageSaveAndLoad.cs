@@ -73,7 +73,7 @@ namespace PhotoManager.Services
             {
                 using (StreamWriter outputFile = File.AppendText(str))
                 {
-                    outputFile.Write(line);
+                    outputFile.WriteLine(line);
                     outputFile.Flush();
                 }
             }

@@ -262,9 +262,9 @@ namespace PhotoManager.Views
             {
                 var color = Color.FromHex(entryHex.Text);
                 colorFrame.BackgroundColor = color;
-                var r = color.R * 255;
-                var g = color.G * 255;
-                var b = color.B * 255;
+                var r = Math.Round(color.R * 255);
+                var g = Math.Round(color.G * 255);
+                var b = Math.Round(color.B * 255);
 
                 sliderR.Value = r;
                 sliderG.Value = g;
@@ -279,9 +279,9 @@ namespace PhotoManager.Views
 
                 var color = Color.FromHex(entryHex.Text);
                 colorFrame.BackgroundColor = color;
-                var r = color.R * 255;
-                var g = color.G * 255;
-                var b = color.B * 255;
+                var r = Math.Round(color.R * 255);
+                var g = Math.Round(color.G * 255);
+                var b = Math.Round(color.B * 255);
 
                 sliderR.Value = r;
                 sliderG.Value = g;

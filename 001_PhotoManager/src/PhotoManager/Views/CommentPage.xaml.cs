@@ -13,6 +13,7 @@ namespace PhotoManager.Views
         private string type;
 
         private string originalvalue;
+        private Action<string> metadataSaved;
 
 
 
@@ -68,8 +69,8 @@ namespace PhotoManager.Views
                 labelSavePreset.IsVisible = false;
             }
 
-            // Subscribe to the metadata save confirmation
-            MessagingCenter.Subscribe<string>(this, "SaveMetadata", async (args) =>
+            // Handles the metadata save confirmation while the page is shown
+            metadataSaved = async (args) =>
             {
                 UserDialogs.Instance.HideLoading();
                 if (args == "Success")
@@ -97,7 +98,7 @@ namespace PhotoManager.Views
                 {
                     await DisplayAlert(null, "Failed to save " + Path.GetFileName(App.newImageName), "Ok");
                 }
-            });
+            };
         }
 
         protected override void OnAppearing()
@@ -112,6 +113,7 @@ namespace PhotoManager.Views
             buttonAdd.Clicked += AddComment;
             buttonSavePreset.Clicked += SavePreset;
             buttonDeleteAll.Clicked += DeleteAll;
+            MessagingCenter.Subscribe<string>(this, "SaveMetadata", metadataSaved);
 
             base.OnAppearing();
         }
@@ -125,6 +127,7 @@ namespace PhotoManager.Views
             buttonAdd.Clicked -= AddComment;
             buttonSavePreset.Clicked -= SavePreset;
             buttonDeleteAll.Clicked -= DeleteAll;
+            MessagingCenter.Unsubscribe<string>(this, "SaveMetadata");
 
             GC.Collect();
             base.OnDisappearing();
@@ -194,7 +197,7 @@ namespace PhotoManager.Views
             {
                 // Remove the file name, and add the new one, keep the old path
                 string path = App.imageName;
-                path = path.Replace(Path.GetFileName(path), "");
+                path = path.Substring(0, path.Length - Path.GetFileName(path).Length);
 
                 // Add the name
                 path += name.Text;

@@ -239,8 +239,8 @@ namespace PhotoManager.Views
             }
             else if (Device.RuntimePlatform == "iOS")
             {
-                var cameraStatus = await CrossPermissions.Current.CheckPermissionStatusAsync(Permission.Camera);
-                if (cameraStatus == PermissionStatus.Granted)
+                var photosStatus = await CrossPermissions.Current.CheckPermissionStatusAsync(Permission.Photos);
+                if (photosStatus == PermissionStatus.Granted)
                 {
                     DependencyService.Get<ICameraService>().getPhoto(); //if permission is granted, allow the user to select a photo
                 }
@@ -248,8 +248,8 @@ namespace PhotoManager.Views
                 {
                     try
                     {
-                        var results = await CrossPermissions.Current.RequestPermissionsAsync(new[] { Permission.Camera });
-                        if (results[Permission.Camera] == PermissionStatus.Granted)
+                        var results = await CrossPermissions.Current.RequestPermissionsAsync(new[] { Permission.Photos });
+                        if (results[Permission.Photos] == PermissionStatus.Granted)
                         {
                             DependencyService.Get<ICameraService>().getPhoto(); //if permission is granted, allow the user to select a photo
                         }

@@ -126,6 +126,7 @@ namespace PhotoManager {
 
 		async void SaveComment(object sender, System.EventArgs args)
 		{
+			this.entryName.Text = this.entryName.Text ?? "";
 			if (this.entryName.Text.Contains(",") || this.entryName.Text.Contains("\\") || this.entryName.Text.Contains("/") || this.entryName.Text.Contains("."))
 			{
 				await this.DisplayAlert("Notice", "The chosen name contains an unsupported character: ',', '.', '\\' or '/'. This character has been removed", "OK");

@@ -127,6 +127,7 @@ namespace PhotoManager.Views
 		{
 			App.editingPreset.BackgroundColor = buttonBackgroundColor.BackgroundColor;
 			App.editingPreset.TextColor = buttonTextColor.BackgroundColor;
+			App.editingPreset.Name = entryName.Text;
 			if (entryName.Text == "")
 			{
 				await DisplayAlert(null, "You must enter a name first", "Ok");
@@ -153,6 +154,11 @@ namespace PhotoManager.Views
 					UserDialogs.Instance.Toast("Saved " + App.editingPreset.Name + ".", TimeSpan.FromSeconds(1));
 					App.editingPreset = new Preset();
 				}
+				else
+				{
+					await DisplayAlert(null, "Failed to save " + App.editingPreset.Name + ".", "Ok");
+					return;
+				}
 				GC.Collect();
 				await Navigation.PopAsync(true);
 			}
@@ -178,6 +184,7 @@ namespace PhotoManager.Views
 						{
 							if (PresetHelpers.SavePreset(App.editingPreset, App.datapath))
 							{
+								FileOperation.deleteFile(App.datapath + "/" + originalPreset.Name + ".xml");
 								App.presetList.Remove(App.presetList[i]);
 								App.presetList.Remove(originalPreset);
 								App.presetList.Add(App.editingPreset);

@@ -223,7 +223,7 @@ namespace PhotoManager
             {
                 CreateNewGrid();
             }
-            double width = (App.screenWidth * .8 - 4) * App.screenDensity / 3;
+            double width = (App.screenWidth * .8 - 4) / 3;
             int column = 1;
             if (App.presetList != null)
             {

@@ -86,6 +86,9 @@ namespace PhotoManager.Views
             buttonLocation.Clicked -= ButtonLocation_Clicked;
             buttonLocAccept.Clicked -= ButtonAccept_Clicked;
             buttonLocCancel.Clicked -= ButtonCancel_Clicked;
+            if (locator.IsListening)
+                locator.StopListeningAsync();
+            locator.PositionChanged -= PositionChanged;
 
             base.OnDisappearing();
         }
@@ -235,6 +238,7 @@ namespace PhotoManager.Views
         {
             if (locator.IsListening)
                 await locator.StopListeningAsync();
+            locator.PositionChanged -= PositionChanged;
             gridLocation.IsVisible = false;
 
             if (labelAlt.Text != "Waiting for GPS" && labelLng.Text != "Waiting for GPS" && labelAlt.Text != "Waiting for GPS")
@@ -260,6 +264,7 @@ namespace PhotoManager.Views
         {
             if (locator.IsListening)
                 await locator.StopListeningAsync();
+            locator.PositionChanged -= PositionChanged;
             if (gridLocation.IsVisible)
                 gridLocation.IsVisible = false;
             gridMain.IsVisible = true;

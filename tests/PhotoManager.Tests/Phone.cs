@@ -14,6 +14,7 @@ namespace PhotoManager.Tests
         public string Folder { get; } = Directory.CreateTempSubdirectory("phone").FullName;
         public string DataFolder => Directory.CreateDirectory(Path.Combine(Folder, "Documents")).FullName;
         public string Shot => Path.Combine(Folder, "external", "Pictures", "TempPictureFile.jpg");
+        public string Locale { get; set; } // the phone's language and region, such as de_DE.UTF-8
 
         public string Run(params string[] script)
         {
@@ -23,6 +24,8 @@ namespace PhotoManager.Tests
             var start = new ProcessStartInfo("dotnet") { RedirectStandardInput = true, RedirectStandardOutput = true, UseShellExecute = false };
             start.ArgumentList.Add(device);
             start.ArgumentList.Add(Folder);
+            if (Locale != null)
+                start.Environment["LC_ALL"] = Locale;
             using (Process process = Process.Start(start))
             {
                 process.StandardInput.Write(string.Join("\n", script) + "\n");

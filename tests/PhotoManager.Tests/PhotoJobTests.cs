@@ -12,7 +12,7 @@ namespace PhotoManager.Tests
     {
         readonly Phone phone = new Phone();
 
-        static readonly string[] Sensors = { "allow", "gps -33.5 151.25 -12 4", "compass 90.5", "accel 0.5 6.9 6.9", "magnet 10 -20 -30" };
+        static readonly string[] Sensors = { "allow", "gps -33.5 151.25 -12.5 4", "compass 90.5", "accel 0.5 6.9 6.9", "magnet 10 -20 -30" };
 
         // A JPEG with these EXIF tags: tag, value, tag, value...
         string Photo(string name, params string[] tags)
@@ -44,6 +44,7 @@ namespace PhotoManager.Tests
         [Fact]
         public void TakePhotoWritesThePositionIntoTheShot()
         {
+            phone.Locale = "de_DE.UTF-8"; // decimal commas
             string output = phone.Run(Sensors.Concat(new[] { "tap buttonTakePhoto", "OK", "allow", phone.Jpeg("shot.jpg") }).ToArray());
 
             Assert.Contains("? alert: Notice: Photo location", output);
@@ -54,7 +55,7 @@ namespace PhotoManager.Tests
             Assert.Equal("S", exif.GetAttribute(ExifInterface.TagGpsLatitudeRef));
             Assert.Equal("151/1,15/1,0/100", exif.GetAttribute(ExifInterface.TagGpsLongitude));
             Assert.Equal("E", exif.GetAttribute(ExifInterface.TagGpsLongitudeRef));
-            Assert.Equal("12/1", exif.GetAttribute(ExifInterface.TagGpsAltitude));
+            Assert.Equal("1250/100", exif.GetAttribute(ExifInterface.TagGpsAltitude));
             Assert.Equal("1", exif.GetAttribute(ExifInterface.TagGpsAltitudeRef));
             Assert.Equal("9050/100", exif.GetAttribute(ExifInterface.TagGpsDestBearing));
             Assert.Equal("M", exif.GetAttribute(ExifInterface.TagGpsDestBearingRef));
@@ -92,11 +93,12 @@ namespace PhotoManager.Tests
         {
             File.WriteAllText(Path.Combine(phone.Folder, "notes.jpg"), "not a photo");
 
-            string output = phone.Run("allow", "tap buttonPickPhoto", "allow", Path.Combine(phone.Folder, "gone.jpg"), "Ok",
+            string output = phone.Run("allow", "tap buttonPickPhoto", "allow", "content://com.google.android.apps.docs.storage/document/7", "Ok",
+                "tap buttonPickPhoto", Path.Combine(phone.Folder, "gone.jpg"), "Ok",
                 "tap buttonPickPhoto", "", "tap buttonPickPhoto", Path.Combine(phone.Folder, "notes.jpg"),
                 "tap buttonNoPreset", "tap buttonContinue", "tap buttonSave", "Ok");
 
-            Assert.Contains("? alert: Failed to load the selected image [Ok]", output);
+            Assert.Equal(2, output.Split("? alert: Failed to load the selected image [Ok]").Length - 1);
             Assert.Contains("? alert: Failed to save notes.jpg [Ok]", output);
         }
 
@@ -169,7 +171,7 @@ namespace PhotoManager.Tests
         {
             string output = phone.Run("allow", "tap buttonPickPhoto", "allow", phone.Jpeg("plain.jpg"), "tap buttonNoPreset",
                 "type entryLat 5a", "tap buttonLocation", "gps 51.5 -0.125 35 4", "tap buttonLocAccept",
-                "tap buttonLocation", "gps 1 2 3 4", "tap buttonLocCancel", "tap buttonBack", "Leave");
+                "tap buttonLocation", "gps 1 2 3 4", "tap buttonLocCancel", "tap buttonLocation", "tap buttonBack", "Leave");
 
             Assert.Contains("the numeric keyboard can't type: 5a", output);
             Assert.Contains("label labelLat \"Waiting for GPS\"", output);
@@ -181,14 +183,14 @@ namespace PhotoManager.Tests
             Assert.Contains("entry entryAlt \"35.00\"", accepted);
             Assert.Contains("entry entryLat \"51.50000000\"", output.Substring(output.IndexOf("> tap buttonLocCancel")));
             Assert.Contains("? alert: Leave without saving changes? [Leave|Stay]", output);
-            Assert.StartsWith("[MainMenu]", Phone.LastPage(output));
+            Assert.StartsWith("[MainMenu]\n", Phone.LastPage(output));
         }
 
         [Fact]
         public void SaveWritesTheEditedDataIntoThePhoto()
         {
             string photo = Tagged();
-            string output = phone.Run("allow", "tap buttonPickPhoto", "allow", photo, "type entryDis 7.5", "type entryBrg 45",
+            string output = phone.Run("allow", "tap buttonPickPhoto", "allow", photo, "type entryDis 7.5", "type entryBrg 45", "type entryAlt 35.5",
                 "tap buttonContinue", "type #13 3.5", "tap buttonSave");
 
             Assert.Contains("toast: Saved tagged.jpg.", output);
@@ -196,6 +198,7 @@ namespace PhotoManager.Tests
             var exif = new ExifInterface(photo);
             Assert.Equal("7.5", exif.GetAttribute(ExifInterface.TagSubjectDistance));
             Assert.Equal("4500/100", exif.GetAttribute(ExifInterface.TagGpsDestBearing));
+            Assert.Equal("3550/100", exif.GetAttribute(ExifInterface.TagGpsAltitude));
             Assert.Equal("10/1,30/1,0/100", exif.GetAttribute(ExifInterface.TagGpsLatitude));
             Assert.Equal("BELMETOComment::Site=North{Text},Depth=3.5{Number},Accuracy=5.00,Inclination=3.00,Template=Survey",
                 exif.GetAttribute(ExifInterface.TagUserComment));

@@ -120,14 +120,14 @@ namespace PhotoManager.Droid
 
         public static string ConvertAcc(double acc)
         {
-            string temp = acc.ToString("0.00");
+            string temp = acc.ToString("0.00", System.Globalization.CultureInfo.InvariantCulture);
 
             return temp;
         }
 
         public static string ConvertAlt(double alt)
         {
-            string temp = System.Math.Abs(alt) + "/1";
+            string temp = System.Math.Round(System.Math.Abs(alt) * 100) + "/100";
 
             return temp;
         }
@@ -141,7 +141,7 @@ namespace PhotoManager.Droid
 
         public static string ConvertInclination(double incl)
         {
-            string temp = incl.ToString("0.00");
+            string temp = incl.ToString("0.00", System.Globalization.CultureInfo.InvariantCulture);
 
             return temp;
         }

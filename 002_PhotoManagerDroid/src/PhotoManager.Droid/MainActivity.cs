@@ -60,8 +60,11 @@ namespace PhotoManager.Droid
                 string[] projection = { MediaStore.Images.Media.InterfaceConsts.Data };
                 using (var cursor = ContentResolver.Query(data.Data, projection, null, null, null))
                 {
-                    cursor.MoveToFirst();
-                    MessagingCenter.Send(new List<string> { cursor.GetString(cursor.GetColumnIndex(projection[0])) }, "ImageSelected");
+                    int column = cursor != null && cursor.MoveToFirst() ? cursor.GetColumnIndex(projection[0]) : -1;
+                    if (column < 0) // a provider that gives no file path, such as a cloud drive's
+                        MessagingCenter.Send("Failure", "ReadMetadata");
+                    else
+                        MessagingCenter.Send(new List<string> { cursor.GetString(column) }, "ImageSelected");
                 }
             }
         }

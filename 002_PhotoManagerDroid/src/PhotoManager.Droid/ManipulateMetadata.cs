@@ -230,7 +230,7 @@ namespace PhotoManager.Droid
         {
             foreach (Comment item in App.imageVariables)
             {
-                if (item.CommentValue == null)
+                if (!double.TryParse(item.CommentValue, out _))
                     continue;
                 switch (item.CommentName)
                 {
@@ -338,7 +338,7 @@ namespace PhotoManager.Droid
                                 j++;
                                 temp += App.imageVariables[i].CommentName + "=" + App.imageVariables[i].CommentValue;
 
-                                if (j < 2 && App.imageVariables.Count >= 6)
+                                if (j < 2 && App.imageVariables.Count(v => v.CommentName == "Accuracy" || v.CommentName == "Inclination") > j)
                                     temp += ",";
                             }
                         }
@@ -360,7 +360,7 @@ namespace PhotoManager.Droid
                             j++;
                             temp += App.imageVariables[i].CommentName + "=" + App.imageVariables[i].CommentValue;
 
-                            if (j < 2 && App.imageVariables.Count >= 6)
+                            if (j < 2 && App.imageVariables.Count(v => v.CommentName == "Accuracy" || v.CommentName == "Inclination") > j)
                                 temp += ",";
                         }
                     }
@@ -393,7 +393,7 @@ namespace PhotoManager.Droid
             var dNum1 = 0.0;
             double.TryParse(value, out dNum1);
 
-            return $"{Math.Abs(dNum1)}/1";
+            return $"{Math.Round(Math.Abs(dNum1) * 100)}/100";
         }
 
         private string tagToAlt(string tag)

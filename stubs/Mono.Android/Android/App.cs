@@ -70,9 +70,9 @@ namespace Android.App
             }
             else if (intent.Action == Intent.ActionChooser)
             {
-                path = Host.Ask("gallery: the path of the JPEG picked (empty: cancel)");
+                path = Host.Ask("gallery: the path of the JPEG picked (empty: cancel; a content:// address: another provider's document)");
                 if (!string.IsNullOrEmpty(path))
-                    data = new Intent { Data = ContentResolver.Add(path) };
+                    data = new Intent { Data = path.StartsWith("content://") ? new Uri { Address = path } : ContentResolver.Add(path) };
             }
             OnActivityResult(requestCode, string.IsNullOrEmpty(path) ? Result.Canceled : Result.Ok, data);
         }
@@ -111,7 +111,8 @@ namespace Android.Content
     public class ComponentName : Java.Lang.Object { }
 
     // The media store: each image the gallery hands over gets a content://media/external/images/media/N
-    // address, and a query on it answers the file's path in the _data column.
+    // address, and a query on it answers the file's path in the _data column. Another provider's document
+    // (a cloud drive's) answers a row with no _data column.
     public class ContentResolver : Java.Lang.Object
     {
         static readonly List<string> images = new List<string>();
@@ -124,6 +125,8 @@ namespace Android.Content
 
         public ICursor Query(Uri uri, string[] projection, string selection, string[] selectionArgs, string sortOrder)
         {
+            if (!uri.Address.StartsWith("content://media/external/images/media/"))
+                return new Cursor(new string[0], new string[0]);
             string path = images[int.Parse(uri.Address.Substring(uri.Address.LastIndexOf('/') + 1)) - 1];
             return new Cursor(projection, projection.Select(column => column == MediaStore.Images.Media.InterfaceConsts.Data ? path : null).ToArray());
         }
@@ -135,8 +138,7 @@ namespace Android.Content
             public Cursor(string[] columns, string[] row) { this.columns = columns; this.row = row; }
             public bool MoveToFirst() => onRow = true;
             public int GetColumnIndex(string columnName) => System.Array.IndexOf(columns, columnName);
-            public string GetString(int columnIndex) => onRow ? row[columnIndex] : throw new InvalidOperationException("Index -1 requested: move to the first row first");
-            public void Dispose() { }
+            public string GetString(int columnIndex) => onRow && columnIndex >= 0 ? row[columnIndex] : throw new InvalidOperationException("Couldn't read row " + (onRow ? 0 : -1) + ", col " + columnIndex);
         }
     }
 

@@ -1,12 +1,16 @@
 // Stand-in for the Java types the Android head uses: Java.Lang.Object and Java.IO.File.
 namespace Java.Lang
 {
-    public class Object { }
+    public class Object : System.IDisposable
+    {
+        // Releases the Java peer; the stand-in has none.
+        public void Dispose() { }
+    }
 }
 
 namespace Java.IO
 {
-    public class File : Java.Lang.Object, System.IDisposable
+    public class File : Java.Lang.Object
     {
         public File(string path) { AbsolutePath = System.IO.Path.GetFullPath(path); }
         public File(File parent, string child) : this(System.IO.Path.Combine(parent.AbsolutePath, child)) { }
@@ -22,8 +26,6 @@ namespace Java.IO
             System.IO.Directory.CreateDirectory(AbsolutePath);
             return true;
         }
-
-        public void Dispose() { }
     }
 }
 

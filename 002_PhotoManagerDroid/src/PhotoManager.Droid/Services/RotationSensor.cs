@@ -31,7 +31,7 @@ namespace PhotoManager.Droid.Services
 
         public void Dispose()
         {
-
+            base.Dispose();
         }
 
         public void OnAccuracyChanged(Android.Hardware.Sensor sensor, Android.Hardware.SensorStatus accuracy)

@@ -2,10 +2,10 @@ using PhotoManager.Droid.Renderers;
 using Xamarin.Forms;
 using Xamarin.Forms.Platform.Android;
 
-[assembly: ExportRenderer(typeof(PhotoManager.BorderlessNumberEntry), typeof(BorderlessNumberEntry))]
+[assembly: ExportRenderer(typeof(PhotoManager.BorderlessNumberEntry), typeof(BorderlessNumberEntryRenderer))]
 namespace PhotoManager.Droid.Renderers
 {
-    public class BorderlessNumberEntry:EntryRenderer
+    public class BorderlessNumberEntryRenderer:EntryRenderer
     {
         protected override void OnElementChanged(ElementChangedEventArgs<Entry> e)
         {

@@ -94,7 +94,6 @@ namespace DeviceMotion.Plugin.Abstractions
 {
     public enum MotionSensorType { Accelerometer, Gyroscope, Magnetometer, Compass }
     public enum MotionSensorDelay { Fastest, Game, Ui, Default }
-    public enum MotionSensorValueType { Single, Vector }
 
     public class MotionValue
     {
@@ -112,7 +111,6 @@ namespace DeviceMotion.Plugin.Abstractions
     {
         public MotionSensorType SensorType { get; set; }
         public MotionValue Value { get; set; }
-        public MotionSensorValueType ValueType { get; set; }
     }
 
     public delegate void SensorValueChangedEventHandler(object sender, SensorValueChangedEventArgs e);
@@ -173,8 +171,7 @@ namespace DeviceMotion.Plugin
             SensorValueChangedEventArgs Reading() => new SensorValueChangedEventArgs
             {
                 SensorType = MotionSensorType.Compass,
-                Value = new MotionValue { Value = heading },
-                ValueType = MotionSensorValueType.Single
+                Value = new MotionValue { Value = heading }
             };
         }
     }

@@ -68,7 +68,6 @@ namespace PhotoManager.Droid
                 if (args.SensorType == MotionSensorType.Compass)
                 {
                     App.bearing = args.Value.Value.Value;
-                    var position = args.ValueType;
                 }
                 else if (args.SensorType == MotionSensorType.Gyroscope)
                 {
@@ -92,58 +91,44 @@ namespace PhotoManager.Droid
 
         public static string ConvertLat(double lat)
         {
-            string temp = "";
             lat = System.Math.Abs(lat);
-            double floor = System.Math.Floor(lat);
-            double temp2 = (lat - floor) * 60;
-            double floor2 = System.Math.Floor(temp2);
-            double temp3 = (temp2 - floor2) * 60;
+            double degrees = System.Math.Floor(lat);
+            double minutes = (lat - degrees) * 60;
+            double wholeMinutes = System.Math.Floor(minutes);
+            double seconds = (minutes - wholeMinutes) * 60;
 
-            temp = floor + "/1," + floor2 + "/1," + System.Math.Floor(temp3 * 100) + "/100";
-
-            return temp;
+            return degrees + "/1," + wholeMinutes + "/1," + System.Math.Floor(seconds * 100) + "/100";
         }
 
         public static string ConvertLng(double lng)
         {
-            string temp = "";
             lng = System.Math.Abs(lng);
-            double floor = System.Math.Floor(lng);
-            double temp2 = (lng - floor) * 60;
-            double floor2 = System.Math.Floor(temp2);
-            double temp3 = (temp2 - floor2) * 60;
+            double degrees = System.Math.Floor(lng);
+            double minutes = (lng - degrees) * 60;
+            double wholeMinutes = System.Math.Floor(minutes);
+            double seconds = (minutes - wholeMinutes) * 60;
 
-            temp = floor + "/1," + floor2 + "/1," + System.Math.Floor(temp3 * 100) + "/100";
-
-            return temp;
+            return degrees + "/1," + wholeMinutes + "/1," + System.Math.Floor(seconds * 100) + "/100";
         }
 
         public static string ConvertAcc(double acc)
         {
-            string temp = acc.ToString("0.00", System.Globalization.CultureInfo.InvariantCulture);
-
-            return temp;
+            return acc.ToString("0.00", System.Globalization.CultureInfo.InvariantCulture);
         }
 
         public static string ConvertAlt(double alt)
         {
-            string temp = System.Math.Round(System.Math.Abs(alt) * 100) + "/100";
-
-            return temp;
+            return System.Math.Round(System.Math.Abs(alt) * 100) + "/100";
         }
 
         public static string ConvertBrg(double brg)
         {
-            string temp = System.Math.Floor(brg * 100) + "/100";
-
-            return temp;
+            return System.Math.Floor(brg * 100) + "/100";
         }
 
         public static string ConvertInclination(double incl)
         {
-            string temp = incl.ToString("0.00", System.Globalization.CultureInfo.InvariantCulture);
-
-            return temp;
+            return incl.ToString("0.00", System.Globalization.CultureInfo.InvariantCulture);
         }
 
         public static string CompileComment(string inc, string acc)

@@ -63,43 +63,43 @@ namespace PhotoManager.Droid
             if (!comments.Contains("BELMETOComment::"))
                 return;
 
-            var temp1 = comments.Split(new[] { "BELMETOComment::" }, StringSplitOptions.None);
-            var array = temp1[1].Split(new[] { ',' });
+            var parts = comments.Split(new[] { "BELMETOComment::" }, StringSplitOptions.None);
+            var array = parts[1].Split(new[] { ',' });
 
             foreach (string item in array)
             {
                 try
                 {
-                    var temp = item.Split(new[] { '=' });
+                    var pair = item.Split(new[] { '=' });
 
-                    if (temp.Count() == 2)
+                    if (pair.Count() == 2)
                     {
-                        if (temp[1].Contains("{Text}"))
+                        if (pair[1].Contains("{Text}"))
                         {
-                            if (temp[0] == "Inclination" || temp[0] == "Accuracy")
-                                App.imageVariables.Add(new Comment() { CommentName = temp[0], CommentValue = temp[1].Replace("{Text}", ""), CommentType = "Text" });
-                            else if (temp[0] == "Template")
-                                App.currentPreset = temp[1].Replace("{Text}", "");
+                            if (pair[0] == "Inclination" || pair[0] == "Accuracy")
+                                App.imageVariables.Add(new Comment() { CommentName = pair[0], CommentValue = pair[1].Replace("{Text}", ""), CommentType = "Text" });
+                            else if (pair[0] == "Template")
+                                App.currentPreset = pair[1].Replace("{Text}", "");
                             else
-                                App.imageComments.Add(new Comment() { CommentName = temp[0], CommentValue = temp[1].Replace("{Text}", ""), CommentType = "Text" });
+                                App.imageComments.Add(new Comment() { CommentName = pair[0], CommentValue = pair[1].Replace("{Text}", ""), CommentType = "Text" });
                         }
-                        else if (temp[1].Contains("{Number}"))
+                        else if (pair[1].Contains("{Number}"))
                         {
-                            if (temp[0] == "Inclination" || temp[0] == "Accuracy")
-                                App.imageVariables.Add(new Comment() { CommentName = temp[0], CommentValue = temp[1].Replace("{Number}", ""), CommentType = "Number" });
-                            else if (temp[0] == "Template")
-                                App.currentPreset = temp[1].Replace("{Number}", "");
+                            if (pair[0] == "Inclination" || pair[0] == "Accuracy")
+                                App.imageVariables.Add(new Comment() { CommentName = pair[0], CommentValue = pair[1].Replace("{Number}", ""), CommentType = "Number" });
+                            else if (pair[0] == "Template")
+                                App.currentPreset = pair[1].Replace("{Number}", "");
                             else
-                                App.imageComments.Add(new Comment() { CommentName = temp[0], CommentValue = temp[1].Replace("{Number}", ""), CommentType = "Number" });
+                                App.imageComments.Add(new Comment() { CommentName = pair[0], CommentValue = pair[1].Replace("{Number}", ""), CommentType = "Number" });
                         }
                         else
                         {
-                            if (temp[0] == "Inclination" || temp[0] == "Accuracy")
-                                App.imageVariables.Add(new Comment() { CommentName = temp[0], CommentValue = temp[1], CommentType = "Text" });
-                            else if (temp[0] == "Template")
-                                App.currentPreset = temp[1];
+                            if (pair[0] == "Inclination" || pair[0] == "Accuracy")
+                                App.imageVariables.Add(new Comment() { CommentName = pair[0], CommentValue = pair[1], CommentType = "Text" });
+                            else if (pair[0] == "Template")
+                                App.currentPreset = pair[1];
                             else
-                                App.imageComments.Add(new Comment() { CommentName = temp[0], CommentValue = temp[1], CommentType = "Text" });
+                                App.imageComments.Add(new Comment() { CommentName = pair[0], CommentValue = pair[1], CommentType = "Text" });
                         }
 
                     }
@@ -176,19 +176,17 @@ namespace PhotoManager.Droid
         {
             var array = tag.Split(new[] { ',' });
             // divide each part by its own denominator
-            double dNum1 = rationalToDouble(array[0]);
-            double dNum2 = rationalToDouble(array[1]);
-            double dNum3 = rationalToDouble(array[2]);
+            double degrees = rationalToDouble(array[0]);
+            double minutes = rationalToDouble(array[1]);
+            double seconds = rationalToDouble(array[2]);
             // convert to base 10
-            double DD = dNum1 + (dNum2 / 60.00) + (dNum3 / 3600.00);
+            double DD = degrees + (minutes / 60.00) + (seconds / 3600.00);
             return DD.ToString();
         }
 
         private string parseBrg(string brg)
         {
-            var number1 = rationalToDouble(brg).ToString();
-
-            return number1;
+            return rationalToDouble(brg).ToString();
 
         }
 
@@ -226,7 +224,7 @@ namespace PhotoManager.Droid
             }
         }
 
-        private void AddGpsMetadata(ExifInterface reader)
+        private void AddGpsMetadata(ExifInterface exif)
         {
             foreach (Comment item in App.imageVariables)
             {
@@ -236,34 +234,34 @@ namespace PhotoManager.Droid
                 {
                     case "Latitude":
                         if (item.CommentValue.Contains('-'))
-                            reader.SetAttribute(ExifInterface.TagGpsLatitudeRef, "S");
+                            exif.SetAttribute(ExifInterface.TagGpsLatitudeRef, "S");
                         else
-                            reader.SetAttribute(ExifInterface.TagGpsLatitudeRef, "N");
-                        reader.SetAttribute(ExifInterface.TagGpsLatitude, latLngToTag(item.CommentValue));
+                            exif.SetAttribute(ExifInterface.TagGpsLatitudeRef, "N");
+                        exif.SetAttribute(ExifInterface.TagGpsLatitude, latLngToTag(item.CommentValue));
                         break;
                     case "Longitude":
                         if (item.CommentValue.Contains('-'))
-                            reader.SetAttribute(ExifInterface.TagGpsLongitudeRef, "W");
+                            exif.SetAttribute(ExifInterface.TagGpsLongitudeRef, "W");
                         else
-                            reader.SetAttribute(ExifInterface.TagGpsLongitudeRef, "E");
-                        reader.SetAttribute(ExifInterface.TagGpsLongitude, latLngToTag(item.CommentValue));
+                            exif.SetAttribute(ExifInterface.TagGpsLongitudeRef, "E");
+                        exif.SetAttribute(ExifInterface.TagGpsLongitude, latLngToTag(item.CommentValue));
                         break;
                     case "Bearing":
-                        if (reader.GetAttribute(ExifInterface.TagGpsDestBearingRef) == null)
-                            reader.SetAttribute(ExifInterface.TagGpsDestBearingRef, "M");
-                        reader.SetAttribute(ExifInterface.TagGpsDestBearing, brgToTag(item.CommentValue));
+                        if (exif.GetAttribute(ExifInterface.TagGpsDestBearingRef) == null)
+                            exif.SetAttribute(ExifInterface.TagGpsDestBearingRef, "M");
+                        exif.SetAttribute(ExifInterface.TagGpsDestBearing, brgToTag(item.CommentValue));
                         break;
                     case "Distance":
-                        reader.SetAttribute(ExifInterface.TagSubjectDistance, item.CommentValue);
+                        exif.SetAttribute(ExifInterface.TagSubjectDistance, item.CommentValue);
                         break;
                     case "Altitude":
                         if (item.CommentValue != null)
                         {
                             if (item.CommentValue.Contains("-"))
-                                reader.SetAttribute(ExifInterface.TagGpsAltitudeRef, "1");
+                                exif.SetAttribute(ExifInterface.TagGpsAltitudeRef, "1");
                             else
-                                reader.SetAttribute(ExifInterface.TagGpsAltitudeRef, "0");
-                            reader.SetAttribute(ExifInterface.TagGpsAltitude, altToTag(item.CommentValue));
+                                exif.SetAttribute(ExifInterface.TagGpsAltitudeRef, "0");
+                            exif.SetAttribute(ExifInterface.TagGpsAltitude, altToTag(item.CommentValue));
                         }
                         break;
                     default:
@@ -273,25 +271,25 @@ namespace PhotoManager.Droid
             }
         }
 
-        private void AddExifMetadata(ExifInterface reader)
+        private void AddExifMetadata(ExifInterface exif)
         {
 
         }
 
-        private void addComments(ExifInterface reader)
+        private void addComments(ExifInterface exif)
         {
-            var tempPhoto = reader.GetAttribute(ExifInterface.TagUserComment);
-            if (tempPhoto != null)
+            var photoComment = exif.GetAttribute(ExifInterface.TagUserComment);
+            if (photoComment != null)
             {
-                if (tempPhoto.Contains("BELMETOComment::"))
+                if (photoComment.Contains("BELMETOComment::"))
                 {
-                    var temp1 = tempPhoto.Split(new[] { "BELMETOComment::" }, StringSplitOptions.None);
-                    tempPhoto = temp1[0];
+                    var parts = photoComment.Split(new[] { "BELMETOComment::" }, StringSplitOptions.None);
+                    photoComment = parts[0];
                 }
             }
             else
             {
-                tempPhoto = "";
+                photoComment = "";
             }
 
             string temp = "";
@@ -372,28 +370,28 @@ namespace PhotoManager.Droid
                 temp += ",Template=" + App.currentPreset;
             }
 
-            reader.SetAttribute(ExifInterface.TagUserComment, tempPhoto + temp);
+            exif.SetAttribute(ExifInterface.TagUserComment, photoComment + temp);
         }
 
         private string latLngToTag(string value)
         {
-            var dNum1 = 0.0;
-            double.TryParse(value, out dNum1);
-            var num1 = Math.Abs(dNum1);
-            var floor = Math.Floor(num1);
-            var temp2 = (num1 - floor) * 60;
-            var floor2 = Math.Floor(temp2);
-            var temp3 = (temp2 - floor2) * 60;
+            var coordinate = 0.0;
+            double.TryParse(value, out coordinate);
+            var decimalDegrees = Math.Abs(coordinate);
+            var degrees = Math.Floor(decimalDegrees);
+            var minutes = (decimalDegrees - degrees) * 60;
+            var wholeMinutes = Math.Floor(minutes);
+            var seconds = (minutes - wholeMinutes) * 60;
 
-            return $"{floor}/1,{floor2}/1,{Math.Floor(temp3 * 100)}/100";
+            return $"{degrees}/1,{wholeMinutes}/1,{Math.Floor(seconds * 100)}/100";
         }
 
         private string altToTag(string value)
         {
-            var dNum1 = 0.0;
-            double.TryParse(value, out dNum1);
+            var altitude = 0.0;
+            double.TryParse(value, out altitude);
 
-            return $"{Math.Round(Math.Abs(dNum1) * 100)}/100";
+            return $"{Math.Round(Math.Abs(altitude) * 100)}/100";
         }
 
         private string tagToAlt(string tag)
@@ -413,14 +411,12 @@ namespace PhotoManager.Droid
 
         private string brgToTag(string brg)
         {
-            var temp = "";
-            var dNum1 = 0.0;
-            double.TryParse(brg, out dNum1);
+            var bearing = 0.0;
+            double.TryParse(brg, out bearing);
 
-            dNum1 = Math.Round(dNum1 * 100);
+            bearing = Math.Round(bearing * 100);
 
-            temp = $"{dNum1}/100";
-            return temp;
+            return $"{bearing}/100";
         }
     }
 }

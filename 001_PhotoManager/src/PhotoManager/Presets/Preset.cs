@@ -14,8 +14,7 @@ namespace PhotoManager
 
         public Preset Copy()
         {
-            Preset copyPreset = new Preset() { Name = this.Name, BackgroundColor = this.BackgroundColor, Comments = this.Comments, TextColor = this.TextColor};
-            return copyPreset;
+            return new Preset() { Name = this.Name, BackgroundColor = this.BackgroundColor, Comments = this.Comments, TextColor = this.TextColor};
         }
 
         public List<Comment> CopyComments()

@@ -125,8 +125,7 @@ namespace PhotoManager.Services
 
         private static string toHex(double rgb)
         {
-            string ans = "";
-            ans = ((int)rgb).ToString("X").ToUpper();
+            string ans = ((int)rgb).ToString("X").ToUpper();
             if (ans.Length == 1)
             {
                 ans = "0" + ans;

@@ -283,7 +283,7 @@ namespace PhotoManager.Views
 
         void OpenWebpage(object sender, EventArgs args) //opens the company homepage
         {
-            Device.OpenUri(new Uri("http://www.fieldmapping.example")); ;
+            Device.OpenUri(new Uri("http://www.fieldmapping.example"));
         }
     }
 }

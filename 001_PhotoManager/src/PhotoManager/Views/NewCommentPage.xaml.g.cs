@@ -133,10 +133,6 @@ namespace PhotoManager {
 				this.entryName.Text = this.entryName.Text.Replace(",", "").Replace("\\", "").Replace("/", "").Replace(".", "");
 			}
 
-			Comment r = new Comment();
-			r.CommentName = this.entryName.Text;
-			r.CommentValue = this.entryValue.Text;
-
 			if (this.labelType.Text == "Text")
 			{
 				if (App.editingPreset != null)

@@ -305,11 +305,11 @@ namespace PhotoManager.Views
 		//Display Entry and clear placeholder
 		private void FocusEntry(object sender, EventArgs args)
 		{
-            var father = (Button)sender;
-            var target = (Entry)((Grid)father.Parent).Children[0];
+            var button = (Button)sender;
+            var target = (Entry)((Grid)button.Parent).Children[0];
 			target.FontSize = 35;
 			target.InputTransparent = false;
-            father.InputTransparent = true;
+            button.InputTransparent = true;
             target.Placeholder = "";
             target.Focus();
         }
@@ -318,10 +318,10 @@ namespace PhotoManager.Views
         private void UnfocusEntry(object sender, EventArgs args)
         {
             var target = (Entry)sender;
-            var father = (Button)((Grid)target.Parent).Children[1];
+            var button = (Button)((Grid)target.Parent).Children[1];
 			target.FontSize = 25;
 			target.InputTransparent = true;
-            father.InputTransparent = false;
+            button.InputTransparent = false;
             target.Placeholder = "Unknown";
             App.editingPreset.Name = entryName.Text;
 			if (target.Text != originalName)

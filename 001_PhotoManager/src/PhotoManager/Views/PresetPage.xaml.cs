@@ -294,7 +294,6 @@ namespace PhotoManager
         void CreateNewGrid()
         {
             double width = (App.screenWidth * .8 - 3 * App.screenDensity) / 3;
-            currentGrid = null;
             currentGrid = new Grid
             {
                 RowSpacing = 0,

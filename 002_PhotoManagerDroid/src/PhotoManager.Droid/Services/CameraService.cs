@@ -37,7 +37,7 @@ namespace PhotoManager.Droid
                 {
                     System.Console.WriteLine(ex.Message);
                 }
-                photoUri = FileProvider.GetUriForFile((Android.App.Activity)Forms.Context, "com.quadevia.PictureMapperMobile.fileprovider", photoFile);
+                photoUri = FileProvider.GetUriForFile(Forms.Context, "com.quadevia.PictureMapperMobile.fileprovider", photoFile);
                 cameraIntent.PutExtra(Android.Provider.MediaStore.ExtraOutput, photoUri);
                 ((Android.App.Activity)Forms.Context).StartActivityForResult(cameraIntent, 0);
             }
